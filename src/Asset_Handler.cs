@@ -1163,7 +1163,7 @@ namespace PhantasmLib
                 {
                     // ParticleSystemSettings reads its own script. Its Name is what other loaders
                     // match against.
-                    ParticleSettings[i] = new ParticleSystemSettings(filePaths[i]);
+                    ParticleSettings[i] = new ParticleSystemSettings(filePaths[i].Replace("/", "\\"));
                 }
             }
         }

@@ -9,18 +9,6 @@ using Microsoft.Xna.Framework.Audio;
 
 namespace PhantasmLib
 { 
-    public enum EnemyLookATType
-    {
-        /// <summary>
-        /// Player tracks the player. The other values aim at a point on one face of the level end
-        /// box, named by which face.
-        /// </summary>
-        Player = 0,
-        FinishBoxMinZ = 1,
-        FinishBoxMinX = 2,
-        FinishBoxMaxZ = 3,
-        FinishBoxMaxX = 4
-    };
 
     public class Characters
     {
@@ -523,7 +511,7 @@ namespace PhantasmLib
                         }
 
                         //this is here so if the player goes to far away, or do far inside the enemy, make the enemy AI Update
-                        if(lookatType == EnemyLookATType.Player)
+                        if(lookatType == EnemyLookATType.PlayerPosition)
                         {                            
                             float distToPlayer = Vector3.Distance(this.translate, Player.translate);
                             // Leaving the current clip's Range/minRange band forces a decision on
@@ -789,7 +777,7 @@ namespace PhantasmLib
         /// <returns></returns>
         private void getLookAtPosition()
         {
-            if (lookatType == EnemyLookATType.Player)
+            if (lookatType == EnemyLookATType.PlayerPosition)
             {
                 lookAtPosition = Player.translate; ;
             }

@@ -31,7 +31,7 @@ namespace PhantasmLib
         /// </summary>
         public static void LoadSettings()
         {
-            string path = ".\\content\\Graphics Settings.txt";
+            string path = ".\\Content\\Graphics Settings.txt";
             StreamReader reader = new StreamReader(path);
 
             screenWidth = TextParser.getIntFromString(reader.ReadLine());

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Storage;
 using System.IO;
 
 namespace PhantasmLib
@@ -56,7 +55,7 @@ namespace PhantasmLib
 
         public Levels_Manager()
         {
-            string Path = ".\\content\\Levels";
+            string Path = ".\\Content\\Levels";
             //read from the levelscript.txt file to get the levelpaths and other data
             StreamReader reader = new StreamReader(Path +"\\Levelscript.txt");
             // The first line is the level count; every per-level array is sized from it, so a
@@ -138,7 +137,7 @@ namespace PhantasmLib
         }
         public void loadModels(GraphicsDevice dev, ContentManager cont, Matrix proj)
         {
-            string baseFolder = ".\\content\\Levels";
+            string baseFolder = ".\\Content\\Levels";
                
             // scriptRoot, modelRoot and textureRoot are appended straight onto the base folder
             // with no separator added, so the stored values need their own leading separator.
@@ -222,7 +221,7 @@ namespace PhantasmLib
             // keep using the last loaded set.
             if (levels.camType[currentLevel] == "CAMERA_SCRIPTED")
             {
-                String baseFolder = ".\\content\\Levels";
+                String baseFolder = ".\\Content\\Levels";
                 
                 StreamReader reader = System.IO.File.OpenText(baseFolder+levels.scriptRoot[currentLevel] + "\\Cameraboxes.txt");
 
@@ -500,7 +499,7 @@ namespace PhantasmLib
             {
                 //this will hold which of the camera bounding boxes the player is currently in
                 BoundingBox playerBox = Player.getGlobalBoundingBox();
-                BoundingBox playerBox2 = Player.getBoundingBox();
+                BoundingBox playerBox2 = Player.getBoundingBox().globalBB;
 
                 BoundingSphere playerSphere = new BoundingSphere(Player.translate, 5);
 

@@ -12,20 +12,6 @@ using System.IO;
 //Menu's are defined by a script which is found in the text file eg- mainmenu.txt
 namespace PhantasmLib
 {
-    //This enum is for the animations the menu buttons have on them when
-    //the user "rolls over the button"
-    public enum ANIMATION2D
-    {
-        TRANSLATE_UP,
-        TRANSLATE_DOWN,
-        TRANSLATE_UPDOWN,
-        TRANSLATE_LEFT,
-        TRANSLATE_RIGHT,
-        TRANSLATE_LEFTRIGHT,
-        SCALE_UP,
-        SCALE_DOWN,
-        SCALE_UPDOWN,
-    }
 
     /// <summary>
     /// Owns one menu loaded from a text script. The static fields are shared by every instance and
@@ -59,7 +45,7 @@ namespace PhantasmLib
         private string ButtonChangeMusicName;
 
         //this is the path to the folders used for the level
-        private static string rootFolder = ".\\content\\Menu\\viewPort Assets\\";
+        private static string rootFolder = ".\\Content\\Menu\\viewPort Assets\\";
 
         //these store the device, content manager and projection used by every menu
         private static GraphicsDevice DEVICE;

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 namespace PhantasmLib
 {
 	public static class Player
@@ -182,7 +179,7 @@ namespace PhantasmLib
             // the next update.
             cameraRotation = Vector2.Zero;
 
-            if (SceneBoundingBoxes.levelEndBoxExists && SceneBoundingBoxes.CollisionLevelEndBox(player.getGlobalBox()) != LevelEndBoxCollision.NONE)
+            if (SceneBoundingBoxes.levelEndBoxExists && SceneBoundingBoxes.CollisionLevelEndBox(player.getGlobalBox()) != ContainmentType.Disjoint)
                 return PlayerGameStatus.ReachedFinishedBox;
             else if (Spawns_Manager.AllWavesCompleted)
                 return PlayerGameStatus.KilledAllEnemies;

@@ -439,7 +439,7 @@ namespace PhantasmLib
 
                         // For robots that face the player, leaving the current animation's range
                         // forces an AI update at once instead of waiting for the timer.
-                        if (lookatType == EnemyLookATType.Player)
+                        if (lookatType == EnemyLookATType.PlayerPosition)
                         {
                             float dist = Vector3.Distance(Position, Player.translate);
 
@@ -537,7 +537,7 @@ namespace PhantasmLib
         //Method to get the point that the robots move to 
         private void getLookAtPosition()
         {
-            if (lookatType == EnemyLookATType.Player)
+            if (lookatType == EnemyLookATType.PlayerPosition)
             {
                 lookAtPosition = Player.translate;
             }

@@ -17,10 +17,10 @@ namespace PhantasmLib
         public static void LoadBoundingBoxes(string FilePath)
         {
             // Initiate Boundingboxes and open a Bounding box File from a given filepath
-            string Content = ".\\content\\Levels";
-            // The path is ".\content\Levels" + FilePath + "\LevelBBoxes.txt", so FilePath must
+            string Content = ".\\Content\\Levels";
+            // The path is ".\Content\Levels" + FilePath + "\LevelBBoxes.txt", so FilePath must
             // begin with a backslash, e.g. "\Level1" reads
-            // ".\content\Levels\Level1\LevelBBoxes.txt".
+            // ".\Content\Levels\Level1\LevelBBoxes.txt".
             StreamReader filestream = new StreamReader(Content + FilePath + "\\LevelBBoxes.txt");
 
             // Read the first line, parse it from a string to an unsigned integer

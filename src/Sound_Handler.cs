@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
@@ -49,7 +48,7 @@ namespace PhantasmLib
             {
                 if (Path.GetExtension(soundFiles[i]) == ".xgs")
                 {
-                    fileName = soundFiles[i];
+                    fileName = soundFiles[i].Replace("/", "\\");
                     break;
                 }
             }

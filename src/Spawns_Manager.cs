@@ -52,7 +52,7 @@ namespace PhantasmLib
         /// </summary>
         public static IList<int> loadSpawnPoints(String LevelScriptRoot)
         {
-            string filePath = ".\\content\\Levels"; //Root folder for Levels
+            string filePath = ".\\Content\\Levels"; //Root folder for Levels
             StreamReader inFile;
             // LevelScriptRoot is appended directly to the folder path, so it must begin with a
             // backslash.
