@@ -36,8 +36,6 @@ namespace Phantasm
             Content.RootDirectory = "Content";
         }
 
-        public IList<Menu_System> Menus { get { return menus; } }
-
         protected override void LoadContent()
         {
             Graphics_Settings.LoadSettings();
@@ -78,8 +76,11 @@ namespace Phantasm
             if (menus.Count > 0)
             {
                 Menu_System menu = menus[menus.Count - 1];
-                foreach (Button_Behaviour behaviour in menu.Update(gameTime, pad, oldPad, keys, oldKeys))
-                    Act(menu, behaviour);
+                Button_Behaviour[] behaviours = menu.Update(gameTime, pad, oldPad, keys, oldKeys);
+                //a locked player or level holds NULL, and then the button does nothing
+                if (Array.IndexOf(behaviours, Button_Behaviour.NULL) < 0)
+                    foreach (Button_Behaviour behaviour in behaviours)
+                        Act(menu, behaviour);
             }
 
             Sound_Handler.update();

@@ -1213,7 +1213,7 @@ namespace PhantasmLib
         public float incrementSlider(int Index)
         {
             if (Index >= 0 && Index < NumberSliders)
-                if (sliders[Index].value < sliders[Index].Max - sliders[Index].step)
+                if (sliders[Index].value <= sliders[Index].Max - sliders[Index].step)
                     sliders[Index].value += sliders[Index].step;
             // An out-of-range index skips the change but the next line still indexes sliders, so
             // it throws instead of returning quietly.
@@ -1223,7 +1223,7 @@ namespace PhantasmLib
         public float decrementSlider(int Index)
         {
             if (Index >= 0 && Index < NumberSliders)
-                if (sliders[Index].value > sliders[Index].Min + sliders[Index].step)
+                if (sliders[Index].value >= sliders[Index].Min + sliders[Index].step)
                     sliders[Index].value -= sliders[Index].step;
             return sliders[Index].value;
         }

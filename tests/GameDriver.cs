@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using Phantasm;
+
+namespace PhantasmTests
+{
+    //Runs the game as a player would: the input lines go to standard input, the shots come back
+    static class GameDriver
+    {
+        public static string Play(string input)
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "Content")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            Directory.SetCurrentDirectory(root);
+            PhantasmGame.IniFile = Path.Combine(Path.GetTempPath(), "PhantasmTests.ini");
+
+            TextReader oldIn = Console.In;
+            TextWriter oldOut = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetIn(new StringReader(input));
+            Console.SetOut(output);
+            try
+            {
+                new PhantasmGame().Run();
+            }
+            finally
+            {
+                Console.SetIn(oldIn);
+                Console.SetOut(oldOut);
+            }
+            return output.ToString();
+        }
+    }
+}
