@@ -25,7 +25,17 @@ namespace Phantasm
         List<string> unlockedLevels = new List<string> { "0" };
 
         public int levelID;
-        public int playerID;
+        public int playerID = -1;
+        float playerHue;
+
+        //the level being played, null in the menus
+        Levels_Manager levels;
+        Camera camera;
+        HUD hud;
+        List<Pickups> pickups = new List<Pickups>();
+        Matrix view = Matrix.Identity;
+        bool flyby;
+        EnemyLookATType lookAt;
 
         GamePadState oldPad;
         KeyboardState oldKeys;
@@ -73,7 +83,15 @@ namespace Phantasm
             GamePadState pad = GamePad.GetState(PlayerIndex.One);
             KeyboardState keys = Keyboard.GetState();
 
-            if (menus.Count > 0)
+            if (levels != null && menus.Count == 0 && (keys.IsKeyDown(Keys.Escape) && oldKeys.IsKeyUp(Keys.Escape)
+                || pad.IsButtonDown(Buttons.Start) && oldPad.IsButtonUp(Buttons.Start)))
+            {
+                Sound_Handler.PauseALL();
+                menus.Add(new Menu_System("pausemenu"));
+            }
+            else if (levels != null && menus.Count == 0)
+                UpdateLevel(gameTime, pad, keys);
+            else if (menus.Count > 0)
             {
                 Menu_System menu = menus[menus.Count - 1];
                 Button_Behaviour[] behaviours = menu.Update(gameTime, pad, oldPad, keys, oldKeys);
@@ -94,6 +112,8 @@ namespace Phantasm
             switch (behaviour)
             {
                 case Button_Behaviour.GOTO_MENU:
+                    //leaving the pause menu for another menu ends the level
+                    levels = null;
                     menus[menus.IndexOf(menu)] = new Menu_System(menu.getMenuNumber());
                     break;
                 case Button_Behaviour.NEW_MENU:
@@ -102,6 +122,8 @@ namespace Phantasm
                 case Button_Behaviour.CLOSEMENU:
                 case Button_Behaviour.CANCEL:
                     menus.Remove(menu);
+                    if (levels != null && menus.Count == 0)
+                        Sound_Handler.UnPauseALL();
                     break;
                 case Button_Behaviour.SET_LEVEL:
                     levelID = menu.getLevelID();
@@ -135,6 +157,10 @@ namespace Phantasm
                         Menu_System.reInitGameData(unlockedPlayers, unlockedLevels);
                     }
                     break;
+                case Button_Behaviour.GAME_START:
+                case Button_Behaviour.GAME_LEVEL:
+                    StartLevel();
+                    break;
                 case Button_Behaviour.GAME_EXIT:
                     Exit();
                     break;
@@ -149,6 +175,137 @@ namespace Phantasm
                 Sound_Handler.setBackgroundVolume(value);
             else if (name == "FXVolume")
                 Sound_Handler.setFXVolume(value);
+            else if (name == "PlayerHue")
+            {
+                playerHue = value;
+                menu.setVPplayerHue(value);
+            }
+        }
+
+        //loads the chosen level with the chosen player, in the order the static state needs
+        void StartLevel()
+        {
+            GraphicsDevice dev = GraphicsDevice;
+            levels = new Levels_Manager();
+            levels.currentLevel = levelID;
+            levels.loadModels(dev, Content, projection);
+            if (playerID < 0)
+                playerID = Asset_Handler.getEnemyID(unlockedPlayers[0]);
+            levels.loadCamBoundingBoxes();
+            string scripts = @".\Content\Levels" + levels.getScriptRootPath();
+            SceneBoundingBoxes.LoadBoundingBoxes(levels.getScriptRootPath());
+            SkyBox.LoadTetuture(dev, levels.getSkyBoxTextureName());
+            if (File.Exists(scripts + @"\Lights.txt"))
+                Point_Light.LoadLevelLights(scripts + @"\Lights.txt", Content.Load<Model>(@"Defaults\LightMarker"), dev);
+
+            LevelType type = levels.getLevelType();
+            lookAt = type == LevelType.KILLALLENEMIES ? EnemyLookATType.FinishBoxMinZ : EnemyLookATType.PlayerPosition;
+            EnemyManager.Reinit();
+            IList<int> enemyIDs = Spawns_Manager.loadSpawnPoints(levels.getScriptRootPath());
+            if (enemyIDs != null)
+                foreach (int id in enemyIDs)
+                    LoadEnemyType(id);
+            LoadEnemyType(playerID);
+            Player.Load(playerID, levels.getPlayerSpawn(), playerHue);
+
+            pickups.Clear();
+            if (File.Exists(scripts + @"\Pick Ups.txt"))
+            {
+                StreamReader reader = new StreamReader(scripts + @"\Pick Ups.txt");
+                int count = int.Parse(reader.ReadLine());
+                float.Parse(reader.ReadLine());
+                for (int i = 0; i < count; i++)
+                {
+                    int worldID = int.Parse(reader.ReadLine());
+                    int modelID = int.Parse(reader.ReadLine());
+                    Vector3 position = new Vector3(float.Parse(reader.ReadLine()), float.Parse(reader.ReadLine()), float.Parse(reader.ReadLine()));
+                    Vector3 rotation = new Vector3(float.Parse(reader.ReadLine()), float.Parse(reader.ReadLine()), float.Parse(reader.ReadLine()));
+                    pickups.Add(new Pickups(projection, modelID, worldID, position, rotation, int.Parse(reader.ReadLine())));
+                }
+                reader.Close();
+            }
+
+            hud = new HUD(Content, dev, hudFont);
+            hud.makeOverLayTexture();
+            hud.MakePlayerHUD(Asset_Handler.getEnemyName(playerID));
+            hud.MakeMiniMap(levels.getMinimapScriptName());
+            hud.MakeWeaponTrapsHUD();
+            hud.MakeEnemyHUD();
+            hud.makeDeadEnemyBGTexture("deadEnemy.png");
+
+            camera = new Camera(levels.getPlayerSpawn());
+            if (levels.getCameraType() == "CAMERA_SCRIPTED")
+                camera.loadCameras(scripts + @"\Cameras.txt", Content.Load<Model>(@"Defaults\LightMarker"));
+            flyby = Directory.Exists(scripts + @"\Flyby");
+            if (flyby)
+                Imported_Camera.LoadCameras(dev, Content, view, projection, scripts + @"\Flyby");
+            menus.Clear();
+        }
+
+        //loads a robot or character type unless its handler has it already, as Menu_System does
+        static void LoadEnemyType(int id)
+        {
+            if (Asset_Handler.getEnemyType(id) == EnemyType.ROBOT && Robot_Handler.getIndexFromID(id) == -1)
+                Robot_Handler.LoadLevelRobot(Asset_Handler.getEnemyName(id));
+            else if (Asset_Handler.getEnemyType(id) == EnemyType.CHARACTER && Character_Handler.getIndexFromID(id) == -1)
+                Character_Handler.LoadLevelCharacters(Asset_Handler.getEnemyName(id));
+        }
+
+        void UpdateLevel(GameTime gameTime, GamePadState pad, KeyboardState keys)
+        {
+            if (flyby)
+            {
+                flyby = !Imported_Camera.Update(gameTime);
+                view = camera.ImportedCameraUpdate();
+                return;
+            }
+            string camType = levels.getCameraType();
+            if (pad.IsConnected)
+                Player.HandleInput(pad, oldPad, camType);
+            else
+                Player.HandleInput(keys, oldKeys, camType);
+            float yaw = Player.cameraRotation.Y;
+            PlayerGameStatus status = Player.update(gameTime, view);
+            Spawns_Manager.Update(gameTime, lookAt);
+            EnemyManager.update(gameTime, view, true);
+            EnemyManager.playerEnemyCollsion();
+            levels.update(gameTime);
+            levels.CollisionPlayerLevelObjects();
+            SceneBoundingBoxes.Update();
+            Player.CheckEnemyTrapCollision();
+            for (int i = pickups.Count - 1; i >= 0; i--)
+                if (pickups[i].collisionDetection(Player.getBoundingBox()))
+                    pickups.RemoveAt(i);
+
+            if (camType == "CAMERA_ORBIT")
+                view = camera.update(yaw, levels.getCamZoom(), Player.translate + levels.getCamTargetOffset());
+            else if (camType == "CAMERA_SHOULDER")
+                view = camera.updateShoulderCam();
+            else if (camType == "CAMERA_SIDESCROLL")
+                view = camera.update(levels.getCamPositionOffset(), levels.getCamTargetOffset());
+            else if (camType == "CAMERA_SIDESCROLLFIXED")
+                view = camera.updateSideScrollFixed(levels.getCamPositionOffset(), levels.getCamTargetOffset());
+            else if (camType == "CAMERA_SCRIPTED")
+                view = camera.updateScriptedCamera(levels.camBoundingBoxCollision());
+            SkyBox.Update(camera.getPosition());
+            Point_Light.Update(gameTime);
+            level_model.update(view);
+            Pickups.update(view);
+            cParticle.update(view, projection);
+
+            LevelType type = levels.getLevelType();
+            bool won = status == PlayerGameStatus.ReachedFinishedBox && type == LevelType.REACHFINISHBOX
+                || status == PlayerGameStatus.KilledAllEnemies && type == LevelType.KILLALLENEMIES
+                || status == PlayerGameStatus.ReachedFinishedBox && type == LevelType.BOTH && Spawns_Manager.AllWavesCompleted;
+            bool lost = status == PlayerGameStatus.Death
+                || EnemyManager.getRobotReachedFinishBox() >= 0 || EnemyManager.getCharacterReachedFinishBox() >= 0;
+            if (won && levelID + 1 < levels.getNumberofLevels() && !unlockedLevels.Contains((levelID + 1).ToString()))
+                unlockedLevels.Add((levelID + 1).ToString());
+            if (won || lost)
+            {
+                levels = null;
+                menus.Add(new Menu_System("mainmenu"));
+            }
         }
 
         static Dictionary<string, string> ReadIni()
@@ -175,8 +332,42 @@ namespace Phantasm
         {
             GraphicsDevice.Clear(Graphics_Settings.ClearColor);
             string tech = Graphics_Settings.ShaderTechnique;
+            if (levels != null)
+                DrawLevel(gameTime, tech);
             foreach (Menu_System menu in menus)
                 menu.draw(gameTime, tech, tech, tech, tech);
+        }
+
+        void DrawLevel(GameTime gameTime, string tech)
+        {
+            Vector3 camPos = camera.getPosition();
+            SkyBox.Draw(view);
+            if (flyby)
+            {
+                Imported_Camera.draw(GraphicsDevice, projection, view, "SkinnedModelTechnique");
+                return;
+            }
+            levels.draw(gameTime, tech, camPos, GraphicsDevice, false);
+            EnemyManager.draw(gameTime, camPos, tech);
+            Player.draw(tech, false, gameTime, camPos);
+            foreach (Pickups pickup in pickups)
+            {
+                pickup.DrawModel(gameTime, tech, camPos);
+                pickup.drawParticles(gameTime, camPos);
+            }
+            levels.drawParticles(camPos, gameTime);
+            levels.drawProjectiles(view, projection, GraphicsDevice, camPos, gameTime);
+
+            hud.DrawOverLay();
+            hud.DrawPlayerHUD();
+            hud.drawMiniMap();
+            hud.drawTrapHUD();
+            hud.drawWeapons();
+            hud.drawHealthBar(view, projection);
+            hud.drawEnemyNames();
+            if (SceneBoundingBoxes.levelEndBoxExists)
+                hud.drawDistanceFromFinish();
+            hud.DrawEnemyKilled();
         }
     }
 

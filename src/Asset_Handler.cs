@@ -200,7 +200,7 @@ namespace PhantasmLib
             /// ////////////////////////////////////////////////////////////////////////////////////
             /// //////////////////////////// TEXTURE LOADER CODE ///////////////////////////////////
             /// ////////////////////////////////////////////////////////////////////////////////////
-            string[] texturetSetNames = Directory.GetFiles(TextureDir, "*.xnb");
+            string[] texturetSetNames = Directory.GetFiles(TextureDir, "*.xnb").Select(p => p.Replace("/", "\\")).ToArray();
             //length of all filenames(all textures are set of two(diffuse, glow map)
             int texLength = texturetSetNames.Length;
             //currently three is no distingusishing between diffuse and glow map,
@@ -232,7 +232,7 @@ namespace PhantasmLib
             /// ////////////////////////////////////////////////////////////////////////////////////
             /// //////////////////////////// MODEL SCRIPT LOADER CODE //////////////////////////////
             /// ////////////////////////////////////////////////////////////////////////////////////
-            string[] modelFilePaths = Directory.GetFiles(ModelDir, "*.XNB");
+            string[] modelFilePaths = Directory.GetFiles(ModelDir, "*.XNB").Select(p => p.Replace("/", "\\")).ToArray();
 
             //length of all filenames(two scripts for funtion and one for level package)
             int modelLength = modelFilePaths.Length;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Phantasm;
 
 namespace PhantasmTests
@@ -30,6 +31,12 @@ namespace PhantasmTests
                 Console.SetOut(oldOut);
             }
             return output.ToString();
+        }
+
+        //the frames that the input's shot lines printed, in order
+        public static string[] Shots(string input)
+        {
+            return Play(input).Split(new[] { "shot\n" }, StringSplitOptions.None).Skip(1).ToArray();
         }
     }
 }

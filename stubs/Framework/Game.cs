@@ -66,7 +66,7 @@ namespace Microsoft.Xna.Framework
     //   `Up x30`, `Left Space x10`       keys held (Keys names), for 1 or N frames
     //   `pad A LeftStick 0 1 x10`        gamepad: Buttons names, LeftStick/RightStick x y, LeftTrigger/RightTrigger value
     //   `wait 120`                       frames with nothing held
-    //   `shot`                           prints the last frame's record
+    //   `shot`                           prints a line `shot`, then the last frame's record
     //   `quit`                           exits; so does the end of input
     public class Game
     {
@@ -129,6 +129,7 @@ namespace Microsoft.Xna.Framework
                     break;
                 if (words[0] == "shot")
                 {
+                    Console.WriteLine("shot");
                     foreach (string drawn in FrameLog.LastFrame)
                         Console.WriteLine(drawn);
                     continue;
