@@ -18,6 +18,8 @@ namespace Phantasm
         GraphicsDeviceManager graphics;
         Matrix projection;
         SpriteFont hudFont;
+        SpriteBatch sprites;
+        Terrain terrain;
 
         //the menus open, the last one is on top and gets the input
         List<Menu_System> menus = new List<Menu_System>();
@@ -74,6 +76,9 @@ namespace Phantasm
             SkyBox.StaticInit(Content, dev, Vector3.Zero, projection);
             Menu_System.StaticInit(dev, Content, projection, unlockedPlayers, unlockedLevels);
             hudFont = Content.Load<SpriteFont>(@"Fonts\HUDFont");
+            sprites = new SpriteBatch(dev);
+            if (File.Exists(@".\Content\Terrain\Scripts\Terrain Script.txt"))
+                terrain = new Terrain(Content, dev);
 
             menus.Add(new Menu_System("mainmenu"));
         }
@@ -257,6 +262,8 @@ namespace Phantasm
             {
                 flyby = !Imported_Camera.Update(gameTime);
                 view = camera.ImportedCameraUpdate();
+                SkyBox.Update(camera.getPosition());
+                level_model.update(view);
                 return;
             }
             string camType = levels.getCameraType();
@@ -342,9 +349,19 @@ namespace Phantasm
         {
             Vector3 camPos = camera.getPosition();
             SkyBox.Draw(view);
+            if (terrain != null)
+                terrain.Draw(view, projection, new Vector3(0, 100, 0), camPos, false);
             if (flyby)
             {
-                Imported_Camera.draw(GraphicsDevice, projection, view, "SkinnedModelTechnique");
+                //the flyby shows the level with the tutorial picture of its current clip
+                levels.draw(gameTime, tech, camPos, GraphicsDevice, false);
+                Texture2D picture = Imported_Camera.getCurrentTexture();
+                if (picture != null)
+                {
+                    sprites.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                    sprites.Draw(picture, Vector2.Zero, Color.White);
+                    sprites.End();
+                }
                 return;
             }
             levels.draw(gameTime, tech, camPos, GraphicsDevice, false);

@@ -272,7 +272,7 @@ namespace PhantasmLib
             if (Directory.Exists(aniFolder))
             {
                 controllerNames = Directory.GetFiles(aniFolder);
-                reductionNames = Directory.GetFiles(aniFolder);
+                reductionNames = Directory.GetFiles(aniFolder).Select(p => p.Replace("/", "\\")).ToArray();
                 for (int i = 0; i < reductionNames.Length; i++)
                 {
                     reductionNames[i] = reductionNames[i].Replace(aniFolder, "");

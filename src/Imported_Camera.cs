@@ -149,7 +149,8 @@ namespace PhantasmLib
 
       // Time goes to the player only after any clip switch, so a new clip advances by this frame
       // too.
-      AnimPlayer.Update(gameTime.ElapsedGameTime, true, Matrix.Identity);
+      if (!doneFlag)
+        AnimPlayer.Update(gameTime.ElapsedGameTime, true, Matrix.Identity);
       Matrix[] allTransforms = AnimPlayer.GetWorldTransforms();
 
       // Bone 1 is read as the camera and bone 2 as the look-at target, so the model needs at least

@@ -339,9 +339,9 @@ namespace PhantasmLib
         {
             try
             {
-                // Index 0 is never removed, so the lists always hold at least one entry and the
-                // slot-shifting scheme in addProjectile keeps working.
-                if ((this.NumberActive > 0) && (index > 0))
+                // The lists always hold one entry more than NumberActive, the spare slot that
+                // addProjectile fills next, so any active index may be removed.
+                if ((this.NumberActive > 0) && (index >= 0))
                 {
                     // Every per-projectile list must lose the same index, or later positions,
                     // velocities and rotations would belong to different projectiles. Removing an

@@ -221,7 +221,7 @@ namespace PhantasmLib
                     String referenceName = Asset_Handler.projectileFileNames[r];
                     // ".\Content\Projectiles\Scripts\fire.txt" becomes "fire", which is then
                     // compared with the name in the animation file.
-                    String modfName = referenceName.Replace(".\\Content\\Projectiles\\Scripts\\", "");
+                    String modfName = referenceName.Replace("/", "\\").Replace(".\\Content\\Projectiles\\Scripts\\", "");
                     modfName = modfName.Replace(".txt", "");
                     if (modfName == projectName)
                     {
@@ -1143,6 +1143,7 @@ namespace PhantasmLib
             NumBones = toCopy.NumBones;
             AIStatus = toCopy.AIStatus;
             switch2Status = toCopy.switch2Status;
+            CurrentAnimation = toCopy.CurrentAnimation;
 
             //Copy the animtion list
             RB_Animations = toCopy.RB_Animations;

@@ -9,7 +9,7 @@ namespace PhantasmTests
         //from the main menu into level 0, then into level 1 once level 0 is won
         const string StartLevel0 = "Enter\nwait 1\nEnter\nwait 2\n";
         const string WinLevel0 = StartLevel0 + "pad LeftStick 0 1 x130\nwait 2\n";
-        const string StartLevel1 = WinLevel0 + "pad A\nwait 1\npad DPadDown\nwait 1\npad A\nwait 2\n";
+        const string StartLevel1 = WinLevel0 + "pad A\nwait 1\npad DPadDown\nwait 1\npad A\nwait 54\n";
 
         static string PlayerAt(string shot)
         {
