@@ -26,8 +26,8 @@ namespace Phantasm
         List<string> unlockedPlayers = new List<string> { "Hero" };
         List<string> unlockedLevels = new List<string> { "0" };
 
-        public int levelID;
-        public int playerID = -1;
+        int levelID;
+        int playerID = -1;
         float playerHue;
 
         //the level being played, null in the menus

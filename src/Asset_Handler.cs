@@ -534,7 +534,7 @@ namespace PhantasmLib
             /// ////////////////////////////////////////////////////////////////////////////////////
             /// //////////////////////////// TEXTURE LOADER CODE ///////////////////////////////////
             /// ////////////////////////////////////////////////////////////////////////////////////
-            string[] texturetSetNames = Directory.GetFiles(@".\Content\Pick Up\textures", "*.xnb");
+            string[] texturetSetNames = Directory.GetFiles(@".\Content\Pick Up\textures", "*.xnb").Select(p => p.Replace("/", "\\")).ToArray();
 
             int texLength = texturetSetNames.Length;
             //currently three is no distingusishing between diffuse and glow map,
@@ -563,7 +563,7 @@ namespace PhantasmLib
             /// ////////////////////////////////////////////////////////////////////////////////////
             /// //////////////////////////// MODEL SCRIPT LOADER CODE //////////////////////////////
             /// ////////////////////////////////////////////////////////////////////////////////////
-            string[] modelFilePaths = Directory.GetFiles(@".\Content\Pick Up\models", "*.XNB");
+            string[] modelFilePaths = Directory.GetFiles(@".\Content\Pick Up\models", "*.XNB").Select(p => p.Replace("/", "\\")).ToArray();
 
             //length of all filenames(two scripts for funtion and one for level package)
             int modelLength = modelFilePaths.Length;
@@ -1172,7 +1172,7 @@ namespace PhantasmLib
         {
             if (Directory.Exists(@".\Content\Projectiles\Scripts"))
             {
-                projectileFileNames = Directory.GetFiles(@".\Content\Projectiles\Scripts", "*.txt");
+                projectileFileNames = Directory.GetFiles(@".\Content\Projectiles\Scripts", "*.txt").Select(p => p.Replace("/", "\\")).ToArray();
 
                 numProjectiles = projectileFileNames.Length;
 

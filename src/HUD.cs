@@ -423,9 +423,7 @@ namespace PhantasmLib {
             if (pScoreIcon != null) SB.Draw(pScoreIcon, pDrawScoreIconPosition, Color.White);
             if (pMakeScoreBar) {
                 SB.Draw(pScoreBarBG, pScoreBarPos, Color.White);
-                // This bar's width is taken from getHealth, not getScore, so it follows health;
-                // the score shows up only in the string below.
-                int scoreWidht = (int)((float)pScoreBar.Width * (Player.getHealth() / 100.0f));
+                int scoreWidht = (int)((float)pScoreBar.Width * (Player.getScore() / 100.0f));
                 Rectangle destHealth = new Rectangle((int)pScoreBarPos.X, (int)pScoreBarPos.Y, scoreWidht, pScoreBar.Height);
                 Rectangle sourceHealth = new Rectangle(0, 0, scoreWidht, pScoreBar.Height);
                 SB.Draw(pScoreBar, destHealth, sourceHealth, Color.White);

@@ -189,7 +189,7 @@ namespace PhantasmLib
             if (BoundBox.globalBB.Intersects(otherBox.globalBB) || BoundBox.globalBB.Intersects(otherBox.globalBB))
             {
                 // weaponType 0 gives health, 1 trap ammo, 2 and 3 weapon ammo with the flag true
-                // and false. Any other type is still consumed and still returns true.
+                // and false, 4 score. Any other type is still consumed and still returns true.
                 if (Asset_Handler.PUPackets[AHModelPacketNumber].weaponType == 0)
                 {
                     Player.setHealth(Asset_Handler.PUPackets[AHModelPacketNumber].number2AddValue);
@@ -208,6 +208,10 @@ namespace PhantasmLib
                 {
                     Player.setWeaponAmmo(Asset_Handler.PUPackets[AHModelPacketNumber].number2AddValue,
                         Asset_Handler.PUPackets[AHModelPacketNumber].weaponAHIndex,false);
+                }
+                else if (Asset_Handler.PUPackets[AHModelPacketNumber].weaponType == 4)
+                {
+                    Player.setScore(Asset_Handler.PUPackets[AHModelPacketNumber].number2AddValue);
                 }
                 return true;
             }

@@ -127,10 +127,7 @@ namespace PhantasmLib
             AnimPlayer.StartClip(clip);
             particles = null;
 
-            // Reads the delay from props using the skinned index rather than skinProps, so a
-            // skinned weapon takes its delay from the static prop at the same position; that
-            // position must exist in props or this throws.
-            delay = Asset_Handler.props[index].delay * 1000;
+            delay = Asset_Handler.skinProps[index].delay * 1000;
             weaponElapsedTime = (float)0.0;
             AddProjectile = true;
         }
@@ -224,10 +221,8 @@ namespace PhantasmLib
 
                     if (particles != null)
                     {
-                        // The particle offset is always read from skinProps, so this step assumes
-                        // a skinned weapon; static props clear particles on load and need NumProps
-                        // or more skinned entries for this index to hold.
-                        particles.Update(gameTime.ElapsedGameTime.Milliseconds, Matrix.CreateTranslation(Asset_Handler.skinProps[weaponID - Asset_Handler.NumProps].offset) * world);
+                        // A static prop's offset is in props, a skinned prop's in skinProps.
+                        particles.Update(gameTime.ElapsedGameTime.Milliseconds, Matrix.CreateTranslation(weaponID < Asset_Handler.NumProps ? Asset_Handler.props[weaponID].offset : Asset_Handler.skinProps[weaponID - Asset_Handler.NumProps].offset) * world);
                        
                     }
 
@@ -296,7 +291,7 @@ namespace PhantasmLib
                         {
                             if (projectile.collision(imposterBBList[i]) != -1)//checks if any of the characters got hit
                             {
-                                EnemyManager.updateEnemyHealth(EnemyType.CHARACTER, i, QuickHitPoints);
+                                EnemyManager.updateEnemyHealth(EnemyType.CHARACTER, i + robotBBList.Count, QuickHitPoints);
                             }
                         }
                         // Clearing the list that was returned empties whatever collection the
@@ -333,7 +328,7 @@ namespace PhantasmLib
 
                         if (ct != ContainmentType.Disjoint)//checks if any of the characters got hit
                         {
-                            EnemyManager.updateEnemyHealth(EnemyType.CHARACTER, i, QuickHitPoints);
+                            EnemyManager.updateEnemyHealth(EnemyType.CHARACTER, i + robotBBList.Count, QuickHitPoints);
                         }
                     }
                     imposterBBList.Clear();

@@ -13,7 +13,7 @@ namespace PhantasmTests
 
         static string PlayerAt(string shot)
         {
-            return shot.Split('\n').First(line => line.StartsWith("mesh Skinned Models/Hero body Toon"));
+            return shot.Split('\n').First(line => line.StartsWith("mesh Skinned Models/Hero body DirectionalLightSpecular"));
         }
 
         static float PlayerX(string shot)
@@ -25,7 +25,7 @@ namespace PhantasmTests
         public void TheStickMovesThePlayerUntilAWallStopsIt()
         {
             string[] shots = GameDriver.Shots(StartLevel0 + "shot\npad LeftStick 1 0 x10\nshot\npad LeftStick 1 0 x50\nshot\npad LeftStick 1 0 x40\nshot\n");
-            Assert.EndsWith("Toon 0 0 0", PlayerAt(shots[0]));
+            Assert.EndsWith("DirectionalLightSpecular 0 0 0", PlayerAt(shots[0]));
             Assert.InRange(PlayerX(shots[1]), 0.5f, 3.5f);
             //the east wall stands at X 4 to 5 and pushes the player's box back out
             Assert.InRange(PlayerX(shots[2]), 3.5f, 4.5f);
@@ -38,7 +38,7 @@ namespace PhantasmTests
             //the sky box is drawn where the camera is
             string[] shots = GameDriver.Shots(StartLevel0 + "shot\nLeft x20\nshot\n");
             Assert.Contains("mesh skybox/sky_skybox sky BasicEffect 6 7.5 12", shots[0]);
-            Assert.Contains("Toon 0 0 -5", PlayerAt(shots[1]));
+            Assert.Contains("DirectionalLightSpecular 0 0 -5", PlayerAt(shots[1]));
             Assert.Contains("mesh skybox/sky_skybox sky BasicEffect 6 7.5 7", shots[1]);
         }
 
@@ -57,9 +57,9 @@ namespace PhantasmTests
             //camera 1 looks from the west and cannot see the west wall; camera 2 looks from the east
             string[] shots = GameDriver.Shots(StartLevel1 + "shot\npad LeftStick 0 1 x40\nshot\n");
             Assert.Contains("mesh Levels/Level1/Models/base", shots[0]);
-            Assert.DoesNotContain("wall Toon -20.5 0 0", shots[0]);
-            Assert.Contains("wall Toon -20.5 0 0", shots[1]);
-            Assert.DoesNotContain("wall Toon 0 0 20.5", shots[1]);
+            Assert.DoesNotContain("wall DirectionalLight -20.5 0 0", shots[0]);
+            Assert.Contains("wall DirectionalLight -20.5 0 0", shots[1]);
+            Assert.DoesNotContain("wall DirectionalLight 0 0 20.5", shots[1]);
         }
 
         [Fact]
@@ -67,9 +67,9 @@ namespace PhantasmTests
         {
             string[] shots = GameDriver.Shots(StartLevel0 + "Escape\nwait 1\nLeft x20\nshot\nEnter\nwait 1\nLeft x20\nshot\n");
             Assert.Contains("sprite Menu/Textures/btn_resume", shots[0]);
-            Assert.Contains("Toon 0 0 0", PlayerAt(shots[0]));
+            Assert.Contains("DirectionalLightSpecular 0 0 0", PlayerAt(shots[0]));
             Assert.DoesNotContain("btn_resume", shots[1]);
-            Assert.Contains("Toon 0 0 -5", PlayerAt(shots[1]));
+            Assert.Contains("DirectionalLightSpecular 0 0 -5", PlayerAt(shots[1]));
         }
     }
 }

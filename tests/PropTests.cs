@@ -26,8 +26,8 @@ namespace PhantasmTests
         {
             string[] shots = GameDriver.Shots(StartLevel0 + "Left x58\nUp x5\nSpace x20\nwait 25\nshot\nwait 10\nshot\n");
             Assert.DoesNotContain("turret", shots[0]);
-            Assert.Contains("mesh Levels/Level0/Models/windmill blade Toon 3.6 2.4 -19.3", shots[0]);
-            Assert.Contains("mesh Levels/Level0/Models/windmill blade Toon 3.6 3.6 -19.3", shots[1]);
+            Assert.Contains("mesh Levels/Level0/Models/windmill blade DirectionalLight 3.6 2.4 -19.3", shots[0]);
+            Assert.Contains("mesh Levels/Level0/Models/windmill blade DirectionalLight 3.6 3.6 -19.3", shots[1]);
             //the windmill still spins with its dust
             Assert.Contains("primitives PointList", shots[1]);
         }

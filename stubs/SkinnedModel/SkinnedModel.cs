@@ -129,9 +129,11 @@ namespace SkinnedModel
             return worldTransforms;
         }
 
+        // A copy, so a caller that writes into it (Characters.drawShadow) does not change the
+        // pose a later draw reads before the next Update.
         public Matrix[] GetSkinTransforms()
         {
-            return skinTransforms;
+            return (Matrix[])skinTransforms.Clone();
         }
     }
 }
