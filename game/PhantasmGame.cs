@@ -304,8 +304,8 @@ namespace Phantasm
             bool won = status == PlayerGameStatus.ReachedFinishedBox && type == LevelType.REACHFINISHBOX
                 || status == PlayerGameStatus.KilledAllEnemies && type == LevelType.KILLALLENEMIES
                 || status == PlayerGameStatus.ReachedFinishedBox && type == LevelType.BOTH && Spawns_Manager.AllWavesCompleted;
-            bool lost = status == PlayerGameStatus.Death
-                || EnemyManager.getRobotReachedFinishBox() >= 0 || EnemyManager.getCharacterReachedFinishBox() >= 0;
+            //getCharacterReachedFinishBox checks the robots too
+            bool lost = status == PlayerGameStatus.Death || EnemyManager.getCharacterReachedFinishBox() >= 0;
             if (won && levelID + 1 < levels.getNumberofLevels() && !unlockedLevels.Contains((levelID + 1).ToString()))
                 unlockedLevels.Add((levelID + 1).ToString());
             if (won || lost)
