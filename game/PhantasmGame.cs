@@ -128,7 +128,12 @@ namespace Phantasm
                 case Button_Behaviour.CANCEL:
                     menus.Remove(menu);
                     if (levels != null && menus.Count == 0)
+                    {
+                        //the pause menu replaced the level's music with its own: play the level's again
                         Sound_Handler.UnPauseALL();
+                        Sound_Handler.stopALLBackgroundSounds();
+                        Sound_Handler.Play(levels.getSoundCueName(), SoundEmitterType.BackGround, 1);
+                    }
                     break;
                 case Button_Behaviour.SET_LEVEL:
                     levelID = menu.getLevelID();

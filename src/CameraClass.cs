@@ -237,6 +237,7 @@ namespace PhantasmLib
 
         if (scriptedCameras[currentScriptedCam].Type == true)
         {
+            Position = scriptedCameras[currentScriptedCam].Position;
             viewMatrix = Matrix.CreateLookAt(scriptedCameras[currentScriptedCam].Position,Player.translate, Vector3.Up);
         }
         else if (scriptedCameras[currentScriptedCam].Type == false)

@@ -613,7 +613,7 @@ namespace PhantasmLib
 
         private void drawStaticProp(string TechName, bool DrawBox, GameTime gameTime, Vector3 CamPos)
         {
-            //TechName Types: "Toon", "NormalDepth", "DirectionalLight"
+            //TechName Types: "Toon", "NormalDepth", "DirectionalLight", "DirectionalLightSpecular"
             
 
             Matrix[] transform = new Matrix[propModel.Bones.Count];
@@ -633,7 +633,7 @@ namespace PhantasmLib
             {
                 setDepthPassParams();
             }
-            else if (TechName == "DirectionalLight")
+            else if (TechName == "DirectionalLight" || TechName == "DirectionalLightSpecular")
             {
                 setSingleDirectionalLightParams();
             }
@@ -744,7 +744,7 @@ namespace PhantasmLib
                         effect.CurrentTechnique = effect.Techniques[TechName];
                         effect.Parameters["lightEnabled"].SetValue(false);
                     }
-                    else if (TechName == "DirectionalLight")
+                    else if (TechName == "DirectionalLight" || TechName == "DirectionalLightSpecular")
                     {
                         effect.CurrentTechnique = effect.Techniques[TechName];
                         effect.Parameters["lightDir1"].SetValue(new Vector3(0, 1, -1));

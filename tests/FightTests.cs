@@ -74,6 +74,9 @@ namespace PhantasmTests
             string[] shots = Fight.Value;
             Assert.Contains("EnemyGrunt body", shots[8]);
             Assert.Contains("RobotSentry body", shots[8]);
+            //the held weapons draw with the lit techniques of the shipped DirectionalLightSpecular mode
+            Assert.Matches("WeaponMace head DirectionalLight -?[0-9]", shots[1]);
+            Assert.Contains("WeaponBlaster body DirectionalLightSpecular", shots[8]);
             Assert.DoesNotContain("EnemyGrunt body", shots[10]);
             Assert.Contains("RobotSentry body", shots[10]);
             Assert.Contains("sprite Menu/Textures/btn_start", shots[11]);

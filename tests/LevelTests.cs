@@ -1,4 +1,5 @@
 using System.Linq;
+using PhantasmLib;
 using Xunit;
 
 namespace PhantasmTests
@@ -60,6 +61,9 @@ namespace PhantasmTests
             Assert.DoesNotContain("wall DirectionalLight -20.5 0 0", shots[0]);
             Assert.Contains("wall DirectionalLight -20.5 0 0", shots[1]);
             Assert.DoesNotContain("wall DirectionalLight 0 0 20.5", shots[1]);
+            //the sky box is drawn where the active scripted camera stands
+            Assert.Contains("mesh skybox/sky_skybox sky BasicEffect -28 14 0", shots[0]);
+            Assert.Contains("mesh skybox/sky_skybox sky BasicEffect 28 14 12", shots[1]);
         }
 
         [Fact]
@@ -70,6 +74,8 @@ namespace PhantasmTests
             Assert.Contains("DirectionalLightSpecular 0 0 0", PlayerAt(shots[0]));
             Assert.DoesNotContain("btn_resume", shots[1]);
             Assert.Contains("DirectionalLightSpecular 0 0 -5", PlayerAt(shots[1]));
+            //the pause menu's music replaced the level's, which plays again after Resume
+            Assert.True(Sound_Handler.IsPlaying("Level0Music"));
         }
     }
 }
