@@ -138,7 +138,7 @@ namespace Microsoft.Xna.Framework.Audio
         }
     }
 
-    public class Cue
+    public class Cue : IDisposable
     {
         private AudioEngine engine;
         private TimeSpan length;
@@ -190,6 +190,14 @@ namespace Microsoft.Xna.Framework.Audio
             IsPlaying = false;
             IsPaused = false;
             IsStopped = true;
+        }
+
+        public bool IsDisposed { get; private set; }
+
+        public void Dispose()
+        {
+            Stop(AudioStopOptions.Immediate);
+            IsDisposed = true;
         }
 
         public void Apply3D(AudioListener listener, AudioEmitter emitter)

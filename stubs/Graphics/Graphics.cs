@@ -231,10 +231,18 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
-    public abstract class GraphicsResource
+    public abstract class GraphicsResource : IDisposable
     {
         public string Name { get; set; }
         internal GraphicsDevice GraphicsDevice;
+
+        // Nothing is held on a device here; marks the resource as released.
+        public bool IsDisposed { get; private set; }
+
+        public void Dispose()
+        {
+            IsDisposed = true;
+        }
     }
 
     public struct VertexElement
@@ -345,6 +353,12 @@ namespace Microsoft.Xna.Framework.Graphics
         public void GetData<T>(T[] data) where T : struct
         {
             RawData.FromBytes(Data, 0, data, 0, data.Length);
+        }
+
+        // Reads elementCount elements from offsetInBytes on; vertexStride is the size of one element here.
+        public void GetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, int vertexStride) where T : struct
+        {
+            RawData.FromBytes(Data, offsetInBytes, data, startIndex, elementCount);
         }
     }
 

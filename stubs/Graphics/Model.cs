@@ -40,6 +40,9 @@ namespace Microsoft.Xna.Framework.Graphics
         public Effect Effect { get; set; }
         public int VertexStride { get; private set; }
         public int NumVertices { get; private set; }
+        // A placeholder mesh holds one part, so its vertices start the buffer.
+        public int StreamOffset { get { return 0; } }
+        public int BaseVertex { get { return 0; } }
         public VertexDeclaration VertexDeclaration { get; private set; }
     }
 
