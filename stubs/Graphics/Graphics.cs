@@ -355,7 +355,7 @@ namespace Microsoft.Xna.Framework.Graphics
             RawData.FromBytes(Data, 0, data, 0, data.Length);
         }
 
-        // Reads elementCount elements from offsetInBytes on; vertexStride is the size of one element here.
+        // Reads elementCount elements from offsetInBytes on; vertexStride (the distance between two elements) is the size of T here.
         public void GetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, int vertexStride) where T : struct
         {
             RawData.FromBytes(Data, offsetInBytes, data, startIndex, elementCount);
