@@ -100,6 +100,7 @@ namespace PhantasmLib {
             int heightOfTexture = TextParser.getIntFromString(overlayScript.ReadLine());
 
             overlayDestination = new Rectangle(xPos, yPos, widthOfTexture, heightOfTexture);
+            overlayScript.Close();
 
 
         }
@@ -147,14 +148,14 @@ namespace PhantasmLib {
 
             // Initializing health bar
             string prefix2 = @".\Content\HUD\Health Bars\";   // reuse this in case there are pther bars
-            // With the flag set, DrawPlayerHUD draws the bar textures without checking for null,
-            // so clearing them in the branch below needs the flag cleared too.
+            // DrawPlayerHUD draws the bar textures without checking for null, so the branch below
+            // that clears them clears the flag too.
             pMakeHealthBar = TextParser.getBoolFromString(playerHUDScript.ReadLine());
             string pHealthBar_BG, pHealth_Bar;
             pHealthBar_BG = Player.getHealthHUDBG();
             pHealth_Bar = Player.getHealthHUDFG();
-            // The two position lines are read only when both texture names come back non-null. If
-            // they are null, those lines are not consumed, and later fields read the wrong lines.
+            // The two position lines follow the flag, so they are consumed even when the player has
+            // no bar texture names.
             if (pMakeHealthBar) {
                 if (pHealthBar_BG != null && pHealth_Bar != null) {
                     playHUDTex = prefix2 + pHealthBar_BG;
@@ -168,6 +169,9 @@ namespace PhantasmLib {
                     pHealthBarPos = new Vector2(xPos, yPos);
                 }
                 else {
+                    pMakeHealthBar = false;
+                    playerHUDScript.ReadLine();
+                    playerHUDScript.ReadLine();
                     pHealthBarBG = null;
                     pHealthBar = null;
                 }
@@ -246,6 +250,7 @@ namespace PhantasmLib {
                 yPos = TextParser.getFloatFromString(playerHUDScript.ReadLine());
                 pScoreStringPosition = new Vector2(xPos, yPos);
             }
+            playerHUDScript.Close();
         }
         #endregion
 
@@ -316,6 +321,7 @@ namespace PhantasmLib {
                 TrapAnimDistance = TextParser.getFloatFromString(trapsHUDScript.ReadLine());
                 TrapAnimSpeed = TextParser.getFloatFromString(trapsHUDScript.ReadLine());
             }
+            trapsHUDScript.Close();
         }
         #endregion
 
@@ -368,6 +374,7 @@ namespace PhantasmLib {
                 a = TextParser.getByteFromString(enemyHUDScript.ReadLine());
                 distanceColor = new Color(r, g, b, a);
             }
+            enemyHUDScript.Close();
         }
         #endregion
 
@@ -475,8 +482,9 @@ namespace PhantasmLib {
 
 
                 // Opponent markers go through the same Z-to-width and X-to-height mapping as the
-                // player marker, so the two must be changed together. With drawNames on, the name
-                // list is indexed alongside the position list and must be at least as long.
+                // player marker, so the two must be changed together, and are shifted left by the
+                // scrolled source window. With drawNames on, the name list is indexed alongside the
+                // position list and must be at least as long.
                 IList<Vector3> TransildepositionArray = EnemyManager.getPositionArray();
                 IList<string> enemyNames = new List<string>();
                 if (drawNames) { enemyNames = EnemyManager.getNames(); }
@@ -485,10 +493,10 @@ namespace PhantasmLib {
                     playerAmount = miniMap.Width * percent; ;
                     percent = (TransildepositionArray[i].X - levelModelsMaxX) / (levelModelsMinX - levelModelsMaxX);
                     playerAmountY = miniMap.Height * percent;
-                    SB.Draw(minimapEnemy, new Vector2(playerAmount + miniMapDestRectangle.X,
+                    SB.Draw(minimapEnemy, new Vector2(playerAmount + miniMapDestRectangle.X - sourceRectange.X,
                         miniMapDestRectangle.Y + playerAmountY * 2), Color.White);
                     if (drawNames) {
-                        SB.DrawString(SF, enemyNames[i], new Vector2(playerAmount + miniMapDestRectangle.X,
+                        SB.DrawString(SF, enemyNames[i], new Vector2(playerAmount + miniMapDestRectangle.X - sourceRectange.X,
                                   miniMapDestRectangle.Y + playerAmountY * 2), Color.White, MathHelper.ToRadians(90),
                                   Vector2.Zero, 0.4f, SpriteEffects.None, 0.0f);
                     }

@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using System.IO;
+using System.Globalization;
 
 namespace PhantasmLib
 {
@@ -96,9 +97,9 @@ namespace PhantasmLib
                 levels.MinimapScriptName[i] = reader.ReadLine();
                 levels.backgroundMusicPath[i] = reader.ReadLine();
                 //read the spawn position
-                levels.playerSpawn[i].X = float.Parse(reader.ReadLine());
-                levels.playerSpawn[i].Y = float.Parse(reader.ReadLine());
-                levels.playerSpawn[i].Z = float.Parse(reader.ReadLine());
+                levels.playerSpawn[i].X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                levels.playerSpawn[i].Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                levels.playerSpawn[i].Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
                 //read the camera type and also if a custom camera offset is required
                 levels.camType[i] = reader.ReadLine();
@@ -108,28 +109,28 @@ namespace PhantasmLib
                 // later level reads shifted lines.
                 if (levels.camType[i] == "CAMERA_ORBIT")
                 {
-                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine());
-                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine());
-                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine());
-                    levels.camZoom[i] = float.Parse(reader.ReadLine());
+                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camZoom[i] = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
                 }
                 else if (levels.camType[i] == "CAMERA_SHOULDER")
                 {
-                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine());
-                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine());
-                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine());
+                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
                 }
                 else if (levels.camType[i] == "CAMERA_SIDESCROLL" || levels.camType[i] == "CAMERA_SIDESCROLLFIXED")
                 {
                     //read the camera position and target offsets
-                    levels.camPosOffset[i].X = float.Parse(reader.ReadLine());
-                    levels.camPosOffset[i].Y = float.Parse(reader.ReadLine());
-                    levels.camPosOffset[i].Z = float.Parse(reader.ReadLine());
+                    levels.camPosOffset[i].X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camPosOffset[i].Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camPosOffset[i].Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
-                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine());
-                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine());
-                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine());
+                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
                 }
             }
@@ -164,7 +165,7 @@ namespace PhantasmLib
             levelObjects = new level_model[NumModels];
 
             //skip the sky height
-            float.Parse(reader.ReadLine());
+            float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
             //this will read the levels script file and load all the levels that are specified in there.
             for (int i = 0; i < NumModels; i++)
@@ -173,15 +174,15 @@ namespace PhantasmLib
                 int WorldID = int.Parse(reader.ReadLine());
 
                 //scale
-                float X = float.Parse(reader.ReadLine());
-                float Y = float.Parse(reader.ReadLine());
-                float Z = float.Parse(reader.ReadLine());
+                float X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                float Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                float Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
                 Vector3 scale = new Vector3(X, Y, Z);
 
                 //position
-                float X1 = float.Parse(reader.ReadLine());
-                float Y1 = float.Parse(reader.ReadLine());
-                float Z1 = float.Parse(reader.ReadLine());
+                float X1 = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                float Y1 = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                float Z1 = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
                 Vector3 position = new Vector3(X1, Y1, Z1);
 
                 //the slam flag
@@ -238,15 +239,15 @@ namespace PhantasmLib
                     String temp = reader.ReadLine();
                     CamBoundingBoxID[i] = int.Parse(temp);
 
-                    float x = float.Parse(reader.ReadLine());
-                    float y = float.Parse(reader.ReadLine());
-                    float z = float.Parse(reader.ReadLine());
+                    float x = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    float y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    float z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
                     
                     Vector3 vec1 = new Vector3(x, y, z);
 
-                    x = float.Parse(reader.ReadLine());
-                    y = float.Parse(reader.ReadLine());
-                    z = float.Parse(reader.ReadLine());
+                    x = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
                     
                     Vector3 vec2 = new Vector3(x, y, z);
 
@@ -254,6 +255,7 @@ namespace PhantasmLib
                     camBoundingBoxes[i] = new BoundingBox(vec1, vec2);
 
                 }
+                reader.Close();
             }
         }
         public void update(GraphicsDevice dev, ContentManager content, Ray mouseRay, GameTime gameTime)
@@ -342,6 +344,11 @@ namespace PhantasmLib
                 levelObjects[i] = new level_model();
                 levelObjects[i].copyObject(temp[i]);
             }
+            //the selection follows its object down one slot, or goes with it
+            if (SelectedWorldID == WorldId)
+                SelectedWorldID = -1;
+            else if (SelectedWorldID > WorldId)
+                SelectedWorldID--;
 
         }
         public string getScriptRootPath()
@@ -408,7 +415,7 @@ namespace PhantasmLib
             if (SelectedWorldID != -1)
             {
                 // SelectedWorldID is used as an index into levelObjects, not compared with
-                // WorldID, so it must stay below NumModels; removals in update do not adjust it.
+                // WorldID, so it must stay below NumModels; removals in update adjust it.
                 return levelObjects[SelectedWorldID].ModelID;
             }
             return -1;
@@ -578,8 +585,8 @@ namespace PhantasmLib
         }
         void DrawLine(GraphicsDevice dev, Vector3 point1, Vector3 point2, Color color, Matrix view, Matrix projection)
         {
-            // A new BasicEffect and VertexDeclaration are made for every line, so a cube costs 12
-            // of each; this path is meant for debug outlines only.
+            // A new BasicEffect and VertexDeclaration are made and disposed for every line, so a
+            // cube costs 12 of each; this path is meant for debug outlines only.
             BasicEffect basicEffect = new BasicEffect(dev, null);
             VertexPositionColor[] lineVertices = new VertexPositionColor[2]
                     {
@@ -599,9 +606,11 @@ namespace PhantasmLib
             dev.VertexDeclaration = new VertexDeclaration(dev, VertexPositionColor.VertexElements);
             dev.DrawUserPrimitives<VertexPositionColor>(
                         PrimitiveType.LineList, lineVertices, 0, 1);
+            dev.VertexDeclaration.Dispose();
 
             pass.End();
             basicEffect.End();
+            basicEffect.Dispose();
         }
 
     }

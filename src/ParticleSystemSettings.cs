@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -111,26 +112,26 @@ namespace PhantasmLib
             y = inFile.ReadLine();
             z = inFile.ReadLine();
             float fX, fY, fZ;
-            fX = float.Parse(x);
-            fY = float.Parse(y);
-            fZ = float.Parse(z);
+            fX = float.Parse(x, CultureInfo.InvariantCulture);
+            fY = float.Parse(y, CultureInfo.InvariantCulture);
+            fZ = float.Parse(z, CultureInfo.InvariantCulture);
             ExternalForce = new Vector3(fX, fY, fZ);
             #endregion 
             #region Emit Postion-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x));
-            fY = (float.Parse(y));
-            fZ = (float.Parse(z));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fY = (float.Parse(y, CultureInfo.InvariantCulture));
+            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
 
             EmitPosition = new Vector3(fX, fY, fZ);
             #endregion
             #region Emit Radius-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
-            fX = (float.Parse(x));
-            fY = (float.Parse(y));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fY = (float.Parse(y, CultureInfo.InvariantCulture));
 
             EmitRadius = new Vector2(fX, fY);
             #endregion
@@ -138,70 +139,70 @@ namespace PhantasmLib
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x));
-            fY = (float.Parse(y));
-            fZ = (float.Parse(z));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fY = (float.Parse(y, CultureInfo.InvariantCulture));
+            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
             EmitRange = new Vector3(fX, fY, fZ);
             #endregion
             #region Min Velocity-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x));
-            fY = (float.Parse(y));
-            fZ = (float.Parse(z));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fY = (float.Parse(y, CultureInfo.InvariantCulture));
+            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
             MinimumVelocity = new Vector3(fX, fY, fZ);
             #endregion
             #region Max Velocity-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x));
-            fY = (float.Parse(y));
-            fZ = (float.Parse(z));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fY = (float.Parse(y, CultureInfo.InvariantCulture));
+            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
             MaximumVelocity = new Vector3(fX, fY, fZ);
             #endregion
             #region Min Acceleration-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x));
-            fY = (float.Parse(y));
-            fZ = (float.Parse(z));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fY = (float.Parse(y, CultureInfo.InvariantCulture));
+            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
             MinimumAcceleration = new Vector3(fX, fY, fZ);
             #endregion
             #region Max Acceleration-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x));
-            fY = (float.Parse(y));
-            fZ = (float.Parse(z));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fY = (float.Parse(y, CultureInfo.InvariantCulture));
+            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
             MaximumAcceleration = new Vector3(fX, fY, fZ);
             #endregion
             #region LifeSpan-------------------------------
             x = inFile.ReadLine();
-            fX = (float.Parse(x));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
             MinimumLifetime = (fX);
             x = inFile.ReadLine();
-            fX = (float.Parse(x));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
             MaximumLifetime = (fX);
             #endregion
             #region Size Start end-------------------------------
             // The file order is min start, min end, max start, max end, which differs from the
             // order the fields are declared in.
             x = inFile.ReadLine();
-            fX = (float.Parse(x));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
             MinimumStartSize = (fX);
             x = inFile.ReadLine();
-            fX = (float.Parse(x));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
             MinimumEndSize = (fX);
 
             x = inFile.ReadLine();
-            fX = (float.Parse(x));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
             MaximumStartSize = (fX);
             x = inFile.ReadLine();
-            fX = (float.Parse(x));
+            fX = (float.Parse(x, CultureInfo.InvariantCulture));
             MaximumEndSize = fX;
             #endregion
             #region Emit per frame-------------------------------
@@ -254,9 +255,9 @@ namespace PhantasmLib
                 r = inFile.ReadLine();
                 float fXr, fYr, fZr;
                 int j_int;
-                fXr = float.Parse(xr);
-                fYr = float.Parse(yr);
-                fZr = float.Parse(zr);
+                fXr = float.Parse(xr, CultureInfo.InvariantCulture);
+                fYr = float.Parse(yr, CultureInfo.InvariantCulture);
+                fZr = float.Parse(zr, CultureInfo.InvariantCulture);
                 j_int = Int32.Parse(r);
                 // Each channel is parsed as a float and then cast to byte. For example "200.7"
                 // becomes 200. Values outside 0-255 are not clamped here.
@@ -268,7 +269,7 @@ namespace PhantasmLib
             #endregion
             #region extra-------------------------------
             x = inFile.ReadLine();
-            roatationSpeed = (float.Parse(x));
+            roatationSpeed = (float.Parse(x, CultureInfo.InvariantCulture));
             x = inFile.ReadLine();
             // Only the exact text "InverseSourceAlpha" selects that blend. Any other text,
             // including a different letter case, gives Blend.One.
@@ -325,13 +326,14 @@ namespace PhantasmLib
         /// <summary>
         /// Copies the settings into CopyTO. The texture is shared, not duplicated, so renaming it
         /// on either side renames both. Colors is copied element by element, so the two arrays are
-        /// independent. doOnce, blendOption and roatationSpeed are not copied.
+        /// independent.
         /// </summary>
         public void copyObject(ParticleSystemSettings CopyTO)
         {
             //Sets all the bools
             {
                 CopyTO.RunOnce = this.RunOnce;
+                CopyTO.doOnce = this.doOnce;
             }
             //Sets all the ints
             {
@@ -357,6 +359,7 @@ namespace PhantasmLib
                 CopyTO.MinimumEndSize = this.MinimumEndSize;
                 CopyTO.MaximumStartSize = this.MaximumStartSize;
                 CopyTO.MaximumEndSize = this.MaximumEndSize;
+                CopyTO.roatationSpeed = this.roatationSpeed;
             }
             //Misc
             {
@@ -365,6 +368,7 @@ namespace PhantasmLib
                 CopyTO.AlphaLookUpTexture.Name = this.AlphaLookUpTexture.Name;
                 CopyTO.Name = this.Name;
                 CopyTO.DisplayColorsInOrder = this.DisplayColorsInOrder;
+                CopyTO.blendOption = this.blendOption;
             }
             //arrays
             {

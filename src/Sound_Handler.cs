@@ -74,12 +74,13 @@ namespace PhantasmLib
         {
             listener.Position = Player.translate;
 
-            // Finished cues are dropped first so the 3D pass below only touches live cues; the
-            // index steps back after RemoveAt so the item shifted into slot i is not skipped.
+            // Finished cues are disposed and dropped first so the 3D pass below only touches live
+            // cues; the index steps back after RemoveAt so the item shifted into slot i is not skipped.
             for (int i = 0; i < cueinfo.Count; i++)
             {
                 if (!cueinfo[i].cue.IsPlaying)
                 {
+                    cueinfo[i].cue.Dispose();
                     cueinfo.RemoveAt(i);
                     i--;
                 }
@@ -127,9 +128,10 @@ namespace PhantasmLib
         {
             try
             {
-                // This cue is only a probe for a missing name and is never played; a second cue is
-                // fetched below for actual use.
+                // This cue is only a probe for a missing name and is never played, so it is disposed
+                // at once; a second cue is fetched below for actual use.
                 var currCue = soundBank.GetCue(cueName);
+                currCue.Dispose();
             }
             catch
             {
@@ -274,9 +276,10 @@ namespace PhantasmLib
             for (int i = 0; i < cueinfo.Count; i++)
             {
                 cueinfo[i].cue.Stop(AudioStopOptions.Immediate);
+                cueinfo[i].cue.Dispose();
             }
-            // Clearing right after an immediate stop drops all tracking at once instead of waiting
-            // for update().
+            // Clearing right after an immediate stop and dispose drops all tracking at once instead
+            // of waiting for update().
             cueinfo.Clear();
 
         }

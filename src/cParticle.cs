@@ -1,5 +1,6 @@
 #region Using Statements
 using System;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -291,7 +292,7 @@ namespace PhantasmLib
         {
             // One-shot systems stop refilling once the total emitted reaches the pool size, even
             // after particles die.
-            if (PSSettings.doOnce && totalCreated == PSSettings.NUM_PARTICLES)
+            if (PSSettings.doOnce && totalCreated >= PSSettings.NUM_PARTICLES)
             {
                 return;
             }
@@ -356,8 +357,8 @@ namespace PhantasmLib
                         spriteArray[i].Position = spriteArray[i].Position + (Velocity[i] * elapsedTime);
                         //updating size
                         spriteArray[i].PointSize = spriteArray[i].PointSize + ((endSize[i] - startSize[i]) * elapsedTime);
-                        //Updating color
-                        if (CurrentColorTime[i] > ColorChangeRate[i] && CurrentColorIndex[i] < PSSettings.Colors.Length - 1)
+                        //Updating color, only for colors shown in order
+                        if (PSSettings.DisplayColorsInOrder && CurrentColorTime[i] > ColorChangeRate[i] && CurrentColorIndex[i] < PSSettings.Colors.Length - 1)
                         {
                             CurrentColorIndex[i]++;
                             spriteArray[i].Color = PSSettings.Colors[CurrentColorIndex[i]];
@@ -421,8 +422,8 @@ namespace PhantasmLib
                 foreach (EffectPass pass in pointSpritesEffect.CurrentTechnique.Passes)
                 {
                     pass.Begin();
-                    // Only the first numAlive entries of spriteArray are drawn.
-                    DEVICE.DrawUserPrimitives<VertexPointSprite>(PrimitiveType.PointList, spriteArray, 0, numAlive);
+                    // Only the live entries of spriteArray are drawn, wherever their slots are.
+                    DEVICE.DrawUserPrimitives<VertexPointSprite>(PrimitiveType.PointList, spriteArray.Where((sprite, i) => isAlive[i]).ToArray(), 0, numAlive);
                     pass.End();
                 }
                 pointSpritesEffect.End();
@@ -444,8 +445,9 @@ namespace PhantasmLib
             // SaveState restores the device state afterwards, so 3D drawing that follows keeps its
             // settings.
             SB.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
-            for (int i = 0; i < numAlive; i++)
+            for (int i = 0; i < NUM_PARTICLES; i++)
             {
+                if (!isAlive[i]) continue;
                 // Positions are treated as 2D offsets from EmitPosition, and Z is ignored.
                 Vector2 Pos = EmitPosition + new Vector2(spriteArray[i].Position.X, spriteArray[i].Position.Y);
                 Rectangle pos = new Rectangle(((int)Pos.X), ((int)Pos.Y), ((int)spriteArray[i].PointSize), ((int)spriteArray[i].PointSize));

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Microsoft.Xna.Framework;
 using Phantasm;
 
 namespace PhantasmTests
@@ -8,7 +9,7 @@ namespace PhantasmTests
     //Runs the game as a player would: the input lines go to standard input, the shots come back
     static class GameDriver
     {
-        public static string Play(string input)
+        public static string Play(string input, Game game = null)
         {
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(root, "Content")))
@@ -23,7 +24,7 @@ namespace PhantasmTests
             Console.SetOut(output);
             try
             {
-                new PhantasmGame().Run();
+                (game ?? new PhantasmGame()).Run();
             }
             finally
             {
@@ -37,6 +38,18 @@ namespace PhantasmTests
         public static string[] Shots(string input)
         {
             return Play(input).Split(new[] { "shot\n" }, StringSplitOptions.None).Skip(1).ToArray();
+        }
+
+        //the frame that draw alone puts on the screen, drawn once by a bare game
+        public static string Drawn(Action draw)
+        {
+            return Play("wait 1\nshot\n", new DrawingGame { Drawing = draw });
+        }
+
+        class DrawingGame : Game
+        {
+            public Action Drawing;
+            protected override void Draw(GameTime gameTime) { Drawing(); }
         }
     }
 }

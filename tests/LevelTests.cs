@@ -1,4 +1,5 @@
 using System.Linq;
+using Microsoft.Xna.Framework.Graphics;
 using PhantasmLib;
 using Xunit;
 
@@ -76,6 +77,22 @@ namespace PhantasmTests
             Assert.Contains("DirectionalLightSpecular 0 0 -5", PlayerAt(shots[1]));
             //the pause menu's music replaced the level's, which plays again after Resume
             Assert.True(Sound_Handler.IsPlaying("Level0Music"));
+        }
+
+        [Fact]
+        public void APlayerWithoutHealthBarTexturesKeepsTheRestOfTheHUD()
+        {
+            GameDriver.Play(StartLevel0);
+            int hero = Character_Handler.getIndexFromID(Asset_Handler.getEnemyID("Hero"));
+            Character_Handler.sCharacter character = Character_Handler.Characters[hero];
+            character.HealthhudBG = null;
+            Character_Handler.Characters[hero] = character;
+            HUD hud = new HUD(null, new GraphicsDevice(), null);
+            hud.MakePlayerHUD("Hero");
+            string shot = GameDriver.Drawn(hud.DrawPlayerHUD);
+            Assert.DoesNotContain("hero_bg", shot);
+            Assert.Contains("text \"100\" 300 15", shot);
+            Assert.Contains("sprite HUD/Player/scorebg 90 85", shot);
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using PhantasmLib;
@@ -11,6 +13,63 @@ namespace PhantasmTests
     //Rules the jobs rest on: the script parser, bounding boxes, rigid body keyframes and turning
     public class RulesTests
     {
+        //a one-shot system whose particles fly along X at 10 units a second
+        static cParticle Particles(int count, int perFrame, float life)
+        {
+            GameDriver.Play("");
+            ParticleSystemSettings settings = new ParticleSystemSettings();
+            settings.NUM_PARTICLES = count;
+            settings.EmitPerFrame = perFrame;
+            settings.doOnce = true;
+            settings.EmitRadius = Vector2.Zero;
+            settings.MaximumAcceleration = Vector3.Zero;
+            settings.MinimumLifetime = settings.MaximumLifetime = life;
+            settings.MinimumVelocity = settings.MaximumVelocity = new Vector3(10, 0, 0);
+            return new cParticle(settings);
+        }
+
+        [Fact]
+        public void OnlyLiveParticlesAreDrawnWhateverTheirSlot()
+        {
+            //slot 0 dies at X 5 and stays empty; slot 1, born later, lives on at X 7.5
+            cParticle particles = Particles(2, 1, 1);
+            particles.Update(0.5f, Matrix.Identity);
+            particles.Update(0.75f, Matrix.Identity);
+            string shot = GameDriver.Drawn(() => particles.Draw2D(new SpriteBatch(null), Vector2.Zero));
+            Assert.Contains("sprite default.dds 7 0", shot);
+            Assert.DoesNotContain("sprite default.dds 5 0", shot);
+        }
+
+        [Fact]
+        public void AOneShotSystemStopsOnceItHasEmittedItsPool()
+        {
+            //two a frame into a pool of three: the second burst passes the pool size
+            cParticle particles = Particles(3, 2, 0.1f);
+            for (int i = 0; i < 3; i++)
+                particles.Update(0.2f, Matrix.Identity);
+            Assert.DoesNotContain("sprite", GameDriver.Drawn(() => particles.Draw2D(new SpriteBatch(null), Vector2.Zero)));
+        }
+
+        [Fact]
+        public void LevelAndParticleScriptsReadDotNumbersUnderACommaCulture()
+        {
+            GameDriver.Play("");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Levels_Manager levels = new Levels_Manager();
+                levels.currentLevel = 0;
+                Assert.Equal(1.5f, levels.getCamTargetOffset().Y);
+                Assert.Equal(1.2f, levels.getCamZoom());
+                Assert.Equal(0.5f, new ParticleSystemSettings(@".\Content\Particles\Scripts\ButtonGlow.txt").MinimumLifetime);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void TextParserReadsTheValueAfterTheFirstColon()
         {
