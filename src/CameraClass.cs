@@ -85,6 +85,7 @@ namespace PhantasmLib
             // updateScriptedCamera is never reached from file data.
             scriptedCameras[i].Type = true;
         }
+        Reader.Close();
     }
 
     #endregion

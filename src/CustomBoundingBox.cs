@@ -35,9 +35,9 @@ namespace PhantasmLib
         scaleFactor[i] = scales[i];
 
       }
-      // The effect is static, so each new instance replaces the one used for drawing by all
-      // instances.
-      effect = new BasicEffect(dev, null);
+      // The effect is static and shared by all instances; the first instance makes it.
+      if (effect == null)
+        effect = new BasicEffect(dev, null);
     }
 
     public void Update(int BoxNumber, Matrix absoluteBoneTransforms)
@@ -202,9 +202,10 @@ namespace PhantasmLib
       effect.Begin();
       effect.CurrentTechnique.Passes[0].Begin();
 
-      // A new vertex declaration is created for every line, so each box costs twelve of these.
+      // A new vertex declaration is created for every line and disposed once the line is drawn.
       dev.VertexDeclaration = new VertexDeclaration(dev, VertexPositionColor.VertexElements);
       dev.DrawUserPrimitives<VertexPositionColor>(PrimitiveType.LineList, l, 0, 1);
+      dev.VertexDeclaration.Dispose();
 
       effect.CurrentTechnique.Passes[0].End();
       effect.End();

@@ -189,8 +189,8 @@ namespace PhantasmLib
     public static void setCurrentAnimation()
     {
 
-      // Unlike Update, this wraps from the last clip back to the first and does not reset
-      // currentTime.
+      // Unlike Update, this wraps from the last clip back to the first; like it, the new clip's
+      // time starts again.
       if (currentAnimation < NumAnimations - 1)
       {
         currentAnimation++;
@@ -199,6 +199,7 @@ namespace PhantasmLib
       {
         currentAnimation = 0;
       }
+      currentTime = TimeSpan.Zero;
 
 
       string CurrentAnimation = AnimationName[currentAnimation];

@@ -148,10 +148,10 @@ namespace PhantasmLib
             int vertexCount = part.NumVertices;
             VertexDeclaration declaration = part.VertexDeclaration;
 
-            // Reads stride times NumVertices bytes from the start of the mesh buffer for every
-            // part. This assumes position is the first 12 bytes of each vertex, as three floats.
+            // Reads stride times NumVertices bytes from the part's own place in the mesh buffer.
+            // This assumes position is the first 12 bytes of each vertex, as three floats.
             byte[] vertexData = new byte[stride * vertexCount];
-            mesh.VertexBuffer.GetData(vertexData);
+            mesh.VertexBuffer.GetData(part.StreamOffset + part.BaseVertex * stride, vertexData, 0, vertexData.Length, 1);
 
             for (int i = 0; i < vertexData.Length; i += stride)
             {
@@ -273,9 +273,8 @@ namespace PhantasmLib
         Matrix World;
         Matrix[] absBT = new Matrix[Asset_Handler.PUModels[AHModelModelArrayRef].Bones.Count];
 
-        // The spin rate is 1 radian per second. Only the Milliseconds component is used, so a
-        // frame longer than 1 s loses its whole seconds: a 1.2 s frame adds only 0.2 rad.
-        RootRotationValues.Y += gameTime.ElapsedGameTime.Milliseconds * .001f;
+        // The spin rate is 1 radian per second: a 1.2 s frame adds 1.2 rad.
+        RootRotationValues.Y += (float)gameTime.ElapsedGameTime.TotalSeconds;
         Matrix RootRotationMatrix = Matrix.CreateRotationX(RootRotationValues.X) *
                                  Matrix.CreateRotationY(RootRotationValues.Y) *
                                  Matrix.CreateRotationZ(RootRotationValues.Z);
@@ -343,7 +342,7 @@ namespace PhantasmLib
     private void setToonPassParams()
     {
         reliefEff.CurrentTechnique = reliefEff.Techniques["Toon"];
-        reliefEff.Parameters["lightEnable"].SetValue(false);
+        reliefEff.Parameters["lightEnable"].SetValue(lightEnabled);
         reliefEff.Parameters["view_proj_matrix"].SetValue(view * projection);
         reliefEff.Parameters["amb"].SetValue(Point_Light.getAmbient());
 
@@ -355,8 +354,7 @@ namespace PhantasmLib
         reliefEff.Parameters["enableTextureScroll"].SetValue(false);
 
 
-        // A lightID of -1 means no point light. Note that lightEnable is already false from above
-        // in both branches.
+        // A lightID of -1 means no point light, and lighting is turned off.
         if (lightID != -1)
         {
             reliefEff.Parameters["LightPosition"].SetValue(Point_Light.getPosition(lightID));

@@ -110,6 +110,7 @@ namespace PhantasmLib
                 // on its first call.
                 boundBox[i] = new SM_CustomBoundingBox(dev, bb);
             }
+            reader.Close();
 
             elapsedTime = 0;
             // Setting doOnce again makes the next draw() place each new light's picking box.
@@ -118,9 +119,9 @@ namespace PhantasmLib
 
         public static void Update(GameTime gameTime)
         {
-            // Only the milliseconds part of the frame time is used, so a frame of one second or
-            // longer adds less than its real length.
-            elapsedTime = gameTime.ElapsedGameTime.Milliseconds;
+            // The whole frame time is used in milliseconds, so a frame of one second or longer
+            // adds its real length.
+            elapsedTime = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             for (int i = 0; i < numLights; i++)
             {
@@ -149,7 +150,7 @@ namespace PhantasmLib
                 VertexDeclaration camDec = Mspart.VertexDeclaration;
 
                 byte[] vertexBytes = new byte[MpartsSize * MpNumVerts];
-                mesh.VertexBuffer.GetData(vertexBytes);
+                mesh.VertexBuffer.GetData(Mspart.StreamOffset + Mspart.BaseVertex * MpartsSize, vertexBytes, 0, vertexBytes.Length, 1);
 
                 // Position is taken as the first three floats of each vertex (offsets 0, 4, 8), so
                 // the vertex layout must start with a Vector3 position.
@@ -320,6 +321,7 @@ namespace PhantasmLib
         public static void picking(Ray mouseRay)
         {
             float minDist = float.MaxValue;
+            int previousLight = selectedLight;
             for (int i = 0; i < numLights; i++)
                 {
                     float? result = boundBox[i].globalBB.Intersects(mouseRay);
@@ -330,7 +332,7 @@ namespace PhantasmLib
                         // The light that is already selected is skipped, so clicking over it picks
                         // the closest other light behind the ray, letting repeat clicks move
                         // through overlapping lights.
-                        if (minDist > dist && i != selectedLight)
+                        if (minDist > dist && i != previousLight)
                         {
                             selectedLight = i;
                             selectedLightID = LightID[i];

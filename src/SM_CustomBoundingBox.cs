@@ -18,8 +18,8 @@ namespace PhantasmLib
         Vector3[][] transformedMeshCorners = null;  //Corners of all of the meshes
 
         /// <summary>
-        /// The effect is static, so each constructor replaces it for every instance. The
-        /// parameterless constructor leaves it unset.
+        /// The effect is static and shared by every instance; the first constructor with a device
+        /// makes it. The parameterless constructor leaves it as it is.
         /// </summary>
         static BasicEffect effect;
 
@@ -30,7 +30,8 @@ namespace PhantasmLib
         public SM_CustomBoundingBox(GraphicsDevice dev,BoundingBox[] meshBoxes)
         { 
             boundBox = meshBoxes;
-            effect = new BasicEffect(dev, null);
+            if (effect == null)
+                effect = new BasicEffect(dev, null);
         }
         /// <summary>
         /// Updates the corners of all the vertecies of all the meshes and the global bounding box
@@ -171,6 +172,7 @@ namespace PhantasmLib
 
             dev.VertexDeclaration = new VertexDeclaration(dev, VertexPositionColor.VertexElements);
             dev.DrawUserPrimitives<VertexPositionColor>(PrimitiveType.LineList, verts, 0, verts.Length / 2);
+            dev.VertexDeclaration.Dispose();
 
             effect.CurrentTechnique.Passes[0].End();
             effect.End();

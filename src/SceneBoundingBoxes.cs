@@ -89,6 +89,7 @@ namespace PhantasmLib
                 // skipped lines, only six floats.
                 LevelEndBox = new BoundingBox(tempVecMax, tempVecMin);
                 levelEndBoxExists = true;
+                filestream.Close();
             }
             else { LevelEndBox = new BoundingBox(); levelEndBoxExists = false; }
         }
@@ -168,9 +169,9 @@ namespace PhantasmLib
                     translation.X = Boxes[ArrayIndex].Min.X - tempBB.Max.X;
                 }
 
-                // Only one axis is kept, comparing signed values, so a negative push always loses
-                // to zero; e.g. Z = 0.5, X = -2 keeps Z and drops X. Y is never pushed.
-                if (translation.Z > translation.X)
+                // Only one axis is kept, the smaller push by size; e.g. Z = 0.5, X = -2 keeps Z
+                // and drops X. Y is never pushed.
+                if (Math.Abs(translation.Z) > Math.Abs(translation.X))
                 {
                     translation.Z = 0;
                 }
@@ -195,8 +196,8 @@ namespace PhantasmLib
 
         private static void DrawCube(GraphicsDevice dev, Matrix view, Matrix projection, Vector3[] corners)
         {
-            // A new BasicEffect is made on every cube, and each line also creates its own
-            // VertexDeclaration.
+            // A new BasicEffect is made on every cube and disposed at its end, and each line also
+            // creates and disposes its own VertexDeclaration.
             BasicEffect effect = new BasicEffect(dev, null);
 
             //top
@@ -216,6 +217,7 @@ namespace PhantasmLib
             DrawLine(dev, corners[5], corners[1], Microsoft.Xna.Framework.Graphics.Color.Green, view, projection, effect);
             DrawLine(dev, corners[3], corners[7], Microsoft.Xna.Framework.Graphics.Color.Green, view, projection, effect);
             DrawLine(dev, corners[2], corners[6], Microsoft.Xna.Framework.Graphics.Color.Green, view, projection, effect);
+            effect.Dispose();
         }
 
         private static void DrawLine(GraphicsDevice dev, Vector3 point1, Vector3 point2, Color color, Matrix view, Matrix projection, BasicEffect effect)
@@ -236,6 +238,7 @@ namespace PhantasmLib
             dev.VertexDeclaration = new VertexDeclaration(dev, VertexPositionColor.VertexElements);
             // One line primitive from the two vertices.
             dev.DrawUserPrimitives(PrimitiveType.LineList, vertices, 0, 1);
+            dev.VertexDeclaration.Dispose();
 
             effect.CurrentTechnique.Passes[0].End();
             effect.End();

@@ -285,7 +285,8 @@ namespace PhantasmLib
 
         #region DrawBoundingBox
         /// <summary>
-        /// Draws every sensor box as a wireframe. A new BasicEffect is created on every call.
+        /// Draws every sensor box as a wireframe. A new BasicEffect is created on every call and
+        /// disposed at its end.
         /// </summary>
         public static void DrawBoundingBox(GraphicsDevice dev, Matrix view, Matrix projection)
         {
@@ -294,6 +295,7 @@ namespace PhantasmLib
             {
                 DrawCube(dev, view, projection, Sensors[i].BoundBox.GetCorners(), eff);
             }
+            eff.Dispose();
         }
         /// <summary>
         /// Corner order follows BoundingBox.GetCorners: 0-3 are the near face (red), 4-7 are the
@@ -331,10 +333,11 @@ namespace PhantasmLib
             effect.Begin();
             effect.CurrentTechnique.Passes[0].Begin();
 
-            // A new VertexDeclaration is created for every line drawn.
+            // A new VertexDeclaration is created for every line drawn and disposed after it.
             dev.VertexDeclaration = new VertexDeclaration(dev, VertexPositionColor.VertexElements);
 
             dev.DrawUserPrimitives<VertexPositionColor>(PrimitiveType.LineList, verts, 0, verts.Length / 2);
+            dev.VertexDeclaration.Dispose();
 
             effect.CurrentTechnique.Passes[0].End();
             effect.End();

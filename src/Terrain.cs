@@ -84,6 +84,7 @@ namespace PhantasmLib
             string Xsegment = ScriptReader.ReadLine();
             string Ysegment = ScriptReader.ReadLine();
             heightScale = float.Parse(ScriptReader.ReadLine());
+            ScriptReader.Close();
 
             
             device = dev;
@@ -370,12 +371,13 @@ namespace PhantasmLib
 
                 device.Vertices[0].SetSource(terrainVertexBufferText, 0, VertexMultitextured.SizeInBytes);
                 device.Indices = terrainIndexBuffer;
-                // A new declaration is created every pass of every frame.
+                // A new declaration is made every pass of every frame and disposed after the draw.
                 device.VertexDeclaration = new VertexDeclaration(device, VertexMultitextured.VertexElements);
                 // Primitive count is two triangles per cell, matching the index count divided by
                 // three.
                 device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, WIDTH * HEIGHT, 0,
                     (WIDTH - 1) * (HEIGHT - 1) * 2);
+                device.VertexDeclaration.Dispose();
 
 
                 pass.End();

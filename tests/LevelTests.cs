@@ -34,6 +34,15 @@ namespace PhantasmTests
         }
 
         [Fact]
+        public void TheEastWallsEndStopsThePlayerComingFromTheNorth()
+        {
+            //past the finish box to the north of the east wall, then south into its end (Z -40)
+            string shot = GameDriver.Shots(StartLevel0 + "pad LeftStick 0 1 x100\npad LeftStick 1 0 x14\npad LeftStick 0 1 x70\npad LeftStick 1 0 x3\npad LeftStick 0 -1 x20\nshot\n")[0];
+            Assert.InRange(PlayerX(shot), 4f, 4.5f);
+            Assert.InRange(float.Parse(PlayerAt(shot).Split(' ')[7], System.Globalization.CultureInfo.InvariantCulture), -41f, -40f);
+        }
+
+        [Fact]
         public void TheOrbitCameraFollowsThePlayer()
         {
             //the sky box is drawn where the camera is
