@@ -353,6 +353,7 @@ namespace PhantasmLib
 
                 ModelPackets[i].uvFlag = Int32.Parse(reader.ReadLine());
                 ModelPackets[i].scrollSpeed = float.Parse(reader.ReadLine());
+                reader.Close();
                 // No break is used, so if names repeat, the last matching texture index wins for
                 // each slot.
                 for (int k = 0; k < NumLevelTextures; k++)
@@ -444,6 +445,7 @@ namespace PhantasmLib
                 enemyInfo[i].ID = Int32.Parse(reader.ReadLine());
                 enemyInfo[i].Type = EnemyType.ROBOT;
                 enemyInfo[i].Name = reader.ReadLine();
+                reader.Close();
             }
             for (int i = length2; i < length2 + fileN.Length; i++)
             {
@@ -452,6 +454,7 @@ namespace PhantasmLib
                 enemyInfo[i].ID = Int32.Parse(reader.ReadLine());
                 enemyInfo[i].Type = EnemyType.CHARACTER;
                 enemyInfo[i].Name = reader.ReadLine();
+                reader.Close();
             }
         }
 
@@ -719,6 +722,7 @@ namespace PhantasmLib
 
 
                 PUPackets[i].number2AddValue = Int32.Parse(reader.ReadLine());
+                reader.Close();
             }
 
 
@@ -833,6 +837,7 @@ namespace PhantasmLib
                     props[i].QuickHitPoints = float.Parse(reader.ReadLine());
                     props[i].HeavyHitPoints = float.Parse(reader.ReadLine());
                     props[i].delay = float.Parse(reader.ReadLine());
+                    reader.Close();
                 }
             }
         }
@@ -937,6 +942,7 @@ namespace PhantasmLib
                     skinProps[i].QuickHitPoints = float.Parse(reader.ReadLine());
                     skinProps[i].HeavyHitPoints = float.Parse(reader.ReadLine());
                     skinProps[i].delay = float.Parse(reader.ReadLine());
+                    reader.Close();
 
                 }
             }
@@ -1141,6 +1147,7 @@ namespace PhantasmLib
 
                     string foo = reader.ReadLine();
                     traps[i].ActivateCueName = foo;
+                    reader.Close();
                     // getTextureFromFilePath cuts the last four characters, so the ".dds" and
                     // ".png" extensions here are removed the same way as ".xnb". The asset is
                     // loaded by its processed name.
@@ -1323,6 +1330,7 @@ namespace PhantasmLib
                         projectiles[i].collisionParticleAHIndex = 0;
 
                     projectiles[i].removeTimer = float.Parse(reader.ReadLine());
+                    reader.Close();
                 }
             }
         }
@@ -1345,10 +1353,8 @@ namespace PhantasmLib
 
                 // Get Vertices
                 byte[] vertexData = new byte[stride * vertexBufferSize];
-                // Reads the whole mesh vertex buffer into a buffer sized only for this part's
-                // vertex count. Parts that share one buffer are all read from its start, so the
-                // box reflects the leading vertices.
-                mesh.VertexBuffer.GetData(vertexData);
+                // Reads this part's vertices, from its own first vertex in the mesh vertex buffer.
+                mesh.VertexBuffer.GetData(meshPart.StreamOffset + meshPart.BaseVertex * stride, vertexData, 0, vertexData.Length, 1);
                 #endregion
 
                 #region Get Max Min Value of all points

@@ -43,9 +43,8 @@ namespace PhantasmLib
         }
 
         /// <summary>
-        /// This constructor takes bone transforms and attach offsets from the file, but never sets
-        /// boneNames, so save after this constructor reaches boneNames[k] with boneNames still null
-        /// as soon as any keyframe exists.
+        /// This constructor takes bone transforms and attach offsets from the file, and the bone
+        /// names from the name lines of the keyframe blocks.
         /// </summary>
         public RigidBodyAnimations(int numBones, string loadPath)
         {
@@ -280,9 +279,9 @@ namespace PhantasmLib
                 for (i = 0; i <animations[currentAnimation].NumKeyFrames; i++) //assign the elements to the temp values
                 {
                     // With currentKeyFrame at -1, as set by the first constructor, the new frame
-                    // goes first; when currentKeyFrame is the last index, the new frame is
-                    // appended.
-                    if (i != currentKeyFrame + 1)
+                    // goes first; when currentKeyFrame is the last index or past it, the new
+                    // frame is appended.
+                    if (i != Math.Min(currentKeyFrame + 1, numKeyFrames))
                     {
                         copyKeyFrames(ref animations[currentAnimation].kFrames[i], ref temp[j]);
                         j++;
@@ -302,6 +301,28 @@ namespace PhantasmLib
                     }
                 }
 
+                // Events on the frames after the new one move up with their frames.
+                for (i = 0; i < animations[currentAnimation].numParticles; i++)
+                {
+                    if (animations[currentAnimation].ParticleStartEmissionFrame[i] > currentKeyFrame)
+                    {
+                        animations[currentAnimation].ParticleStartEmissionFrame[i]++;
+                    }
+                }
+                for (i = 0; i < animations[currentAnimation].numProjectiles; i++)
+                {
+                    if (animations[currentAnimation].ProjectileStartEmissionFrame[i] > currentKeyFrame)
+                    {
+                        animations[currentAnimation].ProjectileStartEmissionFrame[i]++;
+                    }
+                }
+                for (i = 0; i < animations[currentAnimation].numSounds; i++)
+                {
+                    if (animations[currentAnimation].soundStartFrame[i] > currentKeyFrame)
+                    {
+                        animations[currentAnimation].soundStartFrame[i]++;
+                    }
+                }
             }
             else
             {
@@ -319,7 +340,7 @@ namespace PhantasmLib
             }
             //set the index to the newly added keyframe
             
-            currentKeyFrame = animations[currentAnimation].NumKeyFrames - 1;
+            currentKeyFrame = Math.Min(currentKeyFrame + 1, animations[currentAnimation].NumKeyFrames - 1);
             
             //does not save bone speed or bone flags
         }
@@ -375,6 +396,10 @@ namespace PhantasmLib
                     {
                         animations[currentAnimation].ParticleStartEmissionFrame[i] = 0;
                     }
+                    else if (animations[currentAnimation].ParticleStartEmissionFrame[i] > currentKeyFrame)
+                    {
+                        animations[currentAnimation].ParticleStartEmissionFrame[i]--;
+                    }
                 }
                 num = animations[currentAnimation].numProjectiles;
                 for (i = 0; i < num; i++)
@@ -383,8 +408,26 @@ namespace PhantasmLib
                     {
                         animations[currentAnimation].ProjectileStartEmissionFrame[i] = 0;
                     }
+                    else if (animations[currentAnimation].ProjectileStartEmissionFrame[i] > currentKeyFrame)
+                    {
+                        animations[currentAnimation].ProjectileStartEmissionFrame[i]--;
+                    }
+                }
+                num = animations[currentAnimation].numSounds;
+                for (i = 0; i < num; i++)
+                {
+                    if (animations[currentAnimation].soundStartFrame[i] == currentKeyFrame)
+                    {
+                        animations[currentAnimation].soundStartFrame[i] = 0;
+                    }
+                    else if (animations[currentAnimation].soundStartFrame[i] > currentKeyFrame)
+                    {
+                        animations[currentAnimation].soundStartFrame[i]--;
+                    }
                 }
                 #endregion
+                // Removing the last frame moves the current index back onto the new last frame.
+                currentKeyFrame = Math.Min(currentKeyFrame, animations[currentAnimation].NumKeyFrames - 1);
                 return true;
             }
             return false;
@@ -1045,6 +1088,7 @@ namespace PhantasmLib
             // on success, because there is no try/finally around the reads.
             numAnimations = int.Parse(read.ReadLine());
             animations = new RigidBodyAnimation[numAnimations];
+            boneNames = new string[NumBones];
 
             for (int j = 0; j < numAnimations; j++)
             {
@@ -1111,10 +1155,10 @@ namespace PhantasmLib
                     animations[j].kFrames[i].TranslationValues = new Vector3[NumBones];
                     for (int k = 0; k < NumBones; k++)
                     {
-                        // Skips the bone name line that save writes first in each bone block;
+                        // Keeps the bone name line that save writes first in each bone block;
                         // names are not checked against the model, so bone order in the file must
                         // match the bone order of the model.
-                        read.ReadLine();
+                        boneNames[k] = read.ReadLine();
                         float x = (float)float.Parse(read.ReadLine());
                         float y = (float)float.Parse(read.ReadLine());
                         float z = (float)float.Parse(read.ReadLine());

@@ -208,7 +208,7 @@ namespace PhantasmLib
                     }else
                     {
                         startSound[i] = false;
-                        playedSound[i] = false;
+                        playedSound[i] = lowerIndex[BoneIndex] == CurrentAnimation.soundStartFrame[i];
                     }
                 }
             }
@@ -382,7 +382,8 @@ namespace PhantasmLib
 
         private void initializeKFIndicesBackwards(int boneIndex)
         {
-            // This needs at least two keyframes. With one, upperIndex would be -1.
+            // With one keyframe upperIndex is -1. The single pose reads only lowerIndex, and the
+            // backward step then ends the leg.
             lowerIndex[boneIndex] = CurrentAnimation.NumKeyFrames - 1;
             upperIndex[boneIndex] = lowerIndex[boneIndex] - 1;
             SlerpFactor[boneIndex] = 0.0f;
@@ -451,7 +452,7 @@ namespace PhantasmLib
         /// </summary>
         private void updateKFIndicesForwardJump(int BoneIndex)
         {
-            if (upperIndex[BoneIndex] == (CurrentAnimation.NumKeyFrames - 1))
+            if (upperIndex[BoneIndex] >= (CurrentAnimation.NumKeyFrames - 1))
             {
                 AnimEndFlag[BoneIndex] = true;
             }
@@ -469,7 +470,7 @@ namespace PhantasmLib
         /// </summary>
         private void updateKFIndicesBackWard(int BoneIndex)
         {
-            if (upperIndex[BoneIndex] == 0)
+            if (upperIndex[BoneIndex] <= 0)
             {
                 AnimEndFlag[BoneIndex] = true;
             }

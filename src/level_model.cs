@@ -146,12 +146,6 @@ namespace PhantasmLib
                 // drawing all skip this model.
                 RB_Animations = new RigidBodyAnimations(NumBones, Asset_Handler.ModelPackets[AHModelPacketNumber].animationFilePath);
 
-                //Load the particle systems
-                loadParticles();
-
-                //Load the projectiles systems
-                loadProjectiles(Player.translate);
-
                 //Set up readers for the frames
                 RotationValues = new Vector3[NumBones];
                 TranslationValues = new Vector3[NumBones];
@@ -163,10 +157,15 @@ namespace PhantasmLib
 
                 //Create a new animator class
                 animator = new StaticModelAnimator(NumBones);
-                // loadParticles and loadProjectiles above have already run while CurrentAnimation
-                // still held its default of 0. They are not re-run here, so the particle and
-                // projectile lists belong to animation 0 even when "idle" has a different index.
-                CurrentAnimation = startAnimation("idle");
+                // Without an "idle" animation CurrentAnimation stays 0 until update picks one by
+                // range. The particle and projectile lists are loaded for the animation started.
+                startAnimation("idle");
+
+                //Load the particle systems
+                loadParticles();
+
+                //Load the projectiles systems
+                loadProjectiles(Player.translate);
                 SLAMFlag = true;
             }
             else
@@ -450,10 +449,9 @@ namespace PhantasmLib
 
                     //Get the vertex buffer
                     buffer = new Byte[positionOffset * size];
-                    // The read starts at the beginning of the mesh's vertex buffer and takes
-                    // stride × NumVertices bytes. With several parts, each part therefore reads
-                    // the same leading vertices.
-                    mesh.VertexBuffer.GetData(buffer);
+                    // The read starts at this part's first vertex in the mesh's vertex buffer and
+                    // takes stride × NumVertices bytes.
+                    mesh.VertexBuffer.GetData(meshPart.StreamOffset + meshPart.BaseVertex * positionOffset, buffer, 0, buffer.Length, 1);
 
                     //Length of the vertex data
                     arrayLength = buffer.Length;
@@ -604,10 +602,8 @@ namespace PhantasmLib
                         // This picks the smallest range that is still larger than the player's
                         // distance, and the animation at that index. With ranges {50, 20, 10} and
                         // a distance of 15, range 20 at index 1 wins. With a distance of 60 no
-                        // range qualifies, so index 0 is kept. The search starts from
-                        // AllRanges[0], so a range smaller than it is only chosen if the distance
-                        // is under that range.
-                        float minimumDistance = AllRanges[0];
+                        // range qualifies, so index 0 is kept.
+                        float minimumDistance = Single.MaxValue;
                         int animationNum = 0;
                         //Find the closest
                         for (int m = 0; m < AllRanges.Length; m++)
@@ -883,9 +879,13 @@ namespace PhantasmLib
                             {
                                 setToonPassParams();
                             }
-                            else if (EffectName == "DirectionalLight")
+                            else if (EffectName == "DirectionalLightSpecular")
                             {
                                 setSingleDirectionalLightParams();
+                            }
+                            else if (EffectName == "Textured")
+                            {
+                                setTexturedPassParams();
                             }
                             ConfigReset = false;
                         }

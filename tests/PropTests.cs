@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using PhantasmLib;
@@ -30,6 +32,49 @@ namespace PhantasmTests
             Assert.Contains("mesh Levels/Level0/Models/windmill blade DirectionalLight 3.6 3.6 -19.3", shots[1]);
             //the windmill still spins with its dust
             Assert.Contains("primitives PointList", shots[1]);
+        }
+
+        [Fact]
+        public void APropStartsWithTheProjectilesOfTheAnimationItStartsIn()
+        {
+            GameDriver.Play(StartLevel0 + "wait 1\n");
+            int w = Array.FindIndex(Asset_Handler.ModelPackets, p => p.animationFilePath != null && p.animationFilePath.Contains("turret"));
+            string turretFile = Asset_Handler.ModelPackets[w].animationFilePath;
+            Model model = Asset_Handler.LevelModels[Asset_Handler.ModelPackets[w].ModelArrayRef];
+            int bones = model.Bones.Count;
+            Matrix[] pose = new Matrix[bones];
+            model.CopyBoneTransformsTo(pose);
+            //an attack that fires a bolt comes first; both ranges reach the player
+            RigidBodyAnimations anims = new RigidBodyAnimations(bones, new string[bones], pose);
+            anims.AddAnimation();
+            anims.changeAnimName("attack", 0);
+            anims.setRange(100, 0);
+            anims.setRange(50, 1);
+            anims.AddKeyFrame(new Vector3[bones], new Vector3[bones], 0);
+            anims.attachProjectile("PropBolt", 3, 0);
+            anims.AddKeyFrame(new Vector3[bones], new Vector3[bones], 1);
+            string path = Path.Combine(Path.GetTempPath(), "PhantasmTests.rba");
+            GraphicsDevice device = new GraphicsDevice();
+            Matrix projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, 800f / 600, 1, 10000);
+            GameTime time = new GameTime(TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0));
+            try
+            {
+                //the second animation is idle, then one with no idle at all
+                foreach (string second in new[] { "idle", "rest" })
+                {
+                    anims.changeAnimName(second, 1);
+                    anims.save(path);
+                    Asset_Handler.ModelPackets[w].animationFilePath = path;
+                    level_model prop = new level_model(device, null, projection, Asset_Handler.ModelPackets[w].ModelID, 99, new Vector3(-2.5f, 0, -15), Vector3.Zero, -1);
+                    Assert.True(prop.DrawModel(time, "DirectionalLightSpecular", Vector3.Zero, device));
+                    prop.drawParticles(Vector3.Zero, time);
+                    Assert.False(prop.update(time));
+                }
+            }
+            finally
+            {
+                Asset_Handler.ModelPackets[w].animationFilePath = turretFile;
+            }
         }
 
         [Fact]

@@ -103,6 +103,70 @@ namespace PhantasmTests
         }
 
         [Fact]
+        public void StaticModelAnimatorStartsASoundOncePerVisitToItsFrame()
+        {
+            StaticModelAnimator animator = new StaticModelAnimator(1);
+            RigidBodyAnimation anim = Animation(new ushort[] { 0 }, 0.25f, 0, 10);
+            anim.numSounds = 1;
+            anim.soundStartFrame = new[] { 0 };
+            animator.startAnimation(anim);
+            animator.resetAnimation();
+            bool[] expected = { true, false, false, false, false, false, false, false, true };
+            for (int i = 0; i < expected.Length; i++)
+            {
+                animator.update();
+                Assert.Equal(expected[i], animator.getSoundStart(0));
+            }
+        }
+
+        [Fact]
+        public void StaticModelAnimatorHoldsASingleKeyframeInEveryMode()
+        {
+            StaticModelAnimator animator = new StaticModelAnimator(3);
+            animator.startAnimation(Animation(new ushort[] { 1, 2, 3 }, 0.5f, 4));
+            animator.resetAnimation();
+            for (int i = 0; i < 6; i++)
+            {
+                animator.update();
+                for (int b = 0; b < 3; b++)
+                    Assert.Equal(4, animator.getTransValues()[b].X);
+            }
+        }
+
+        [Fact]
+        public void RigidBodyAnimationsKeepsKeyframesAndEventsInStepAndSavesWhatItLoaded()
+        {
+            RigidBodyAnimations anims = new RigidBodyAnimations(1, new[] { "Root" }, new[] { Matrix.Identity });
+            anims.changeAnimName("idle", 0);
+            for (int x = 0; x < 3; x++)
+                anims.AddKeyFrame(new Vector3[1], new[] { new Vector3(x, 0, 0) }, 0);
+            anims.attachSound("hum", 0);
+            //a frame put in after frame 0 becomes the current one, and the sound moves up with frame 2
+            anims.currentKeyFrame = 0;
+            anims.AddKeyFrame(new Vector3[1], new[] { new Vector3(9, 0, 0) }, 0);
+            Assert.Equal(9, anims.getKeyFrameTranslationValues(0)[0].X);
+            Assert.Equal(3, anims.getSoundStartFrame(0, 0));
+            anims.currentKeyFrame = 2;
+            anims.removeKeyFrame(0);
+            Assert.Equal(2, anims.getSoundStartFrame(0, 0));
+            //removing the last frame steps back onto the new last one and resets the sound on it
+            anims.removeKeyFrame(0);
+            Assert.Equal(9, anims.getKeyFrameTranslationValues(0)[0].X);
+            Assert.Equal(0, anims.getSoundStartFrame(0, 0));
+            //an index left past the end, as from a longer animation, appends
+            anims.currentKeyFrame = 5;
+            anims.AddKeyFrame(new Vector3[1], new[] { new Vector3(7, 0, 0) }, 0);
+            Assert.Equal(3, anims.getNumberKeyFrames(0));
+            Assert.Equal(7, anims.getKeyFrameTranslationValues(0)[0].X);
+
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "PhantasmTests.rba");
+            anims.save(path);
+            string saved = System.IO.File.ReadAllText(path);
+            new RigidBodyAnimations(1, path).save(path);
+            Assert.Equal(saved, System.IO.File.ReadAllText(path));
+        }
+
+        [Fact]
         public void TurnToFaceTurnsAtMostTurnSpeedAndWraps()
         {
             Assert.Equal(0.1f, Asset_Handler.TurnToFace(Vector2.Zero, new Vector2(0, 5), 0, 0.1f), 4);
