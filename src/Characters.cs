@@ -1325,6 +1325,9 @@ namespace PhantasmLib
                 if (Graphics_Settings.ShaderTechnique == "Toon")
                 { 
                     int LightID = Point_Light.getNearestLightID(playerPos);
+                    // With no point light found there is no light to cast the shadow from.
+                    if (LightID == -1)
+                        return;
                     Vector3 LightPos = new Vector3(Point_Light.getPosition(LightID).X, Point_Light.getPosition(LightID).Y, Point_Light.getPosition(LightID).Z);
                     lightDir = LightPos - playerPos;
                     lightDir.Normalize();

@@ -173,7 +173,7 @@ namespace PhantasmLib
                                 {
                                     Vector3 PosOffset = seperatePlayer(R1BB, R2BB);
                                     EnemyRobots[R].setPosition(PosOffset / 2f);
-                                    EnemyRobots[R].setPosition(PosOffset / 2f);
+                                    EnemyRobots[R2].setPosition(PosOffset / -2f);
                                 }
                             }
                         }
@@ -201,7 +201,7 @@ namespace PhantasmLib
                                 {
                                     Vector3 PosOffset = seperatePlayer(R1BB, R2BB);
                                     EnemyCharacters[C1].setTranslate(PosOffset / 2f);
-                                    EnemyCharacters[C1].setTranslate(PosOffset / 2f);
+                                    EnemyCharacters[C2].setTranslate(PosOffset / -2f);
                                 }
                             }
                         }
@@ -232,12 +232,13 @@ namespace PhantasmLib
                 }
                 // Update returns true once the robot is finished dying. The robot is then recorded
                 // as the last kill and removed from the list, which also lowers numRobots within
-                // this loop.
+                // this loop; the next robot moves into slot i and is updated next.
                 if (EnemyRobots[i].Update(gameTime, update))
                 {
                     DeadEnemyName = EnemyRobots[i].getName();
                     ++numberEnemiesKilled;
                     removeRobot(i);
+                    i--;
                 }
             }
 
@@ -264,6 +265,7 @@ namespace PhantasmLib
                     DeadEnemyName = EnemyCharacters[j].getName();
                     ++numberEnemiesKilled;
                     removeCharacter(j);
+                    j--;
                 }
             }
         }
@@ -287,7 +289,7 @@ namespace PhantasmLib
                     if (R1BB.Contains(R2BB) != ContainmentType.Disjoint) // Collision check
                     {
                         Vector3 PosOffset = seperatePlayer(R1BB, R2BB);
-                        Player.SetTraslate(PosOffset / 2.0f);
+                        Player.SetTraslate(PosOffset / -2.0f);
                     }
                 }
             }
@@ -305,7 +307,7 @@ namespace PhantasmLib
                     {
                         Vector3 PosOffset = seperatePlayer(R1BB, R2BB);
                         EnemyRobots[R1].setPosition(PosOffset / 2.0f);
-                        Player.SetTraslate(PosOffset / 2.0f);
+                        Player.SetTraslate(PosOffset / -2.0f);
                     }
                 }
             }
@@ -717,8 +719,8 @@ namespace PhantasmLib
                 seperateBoxOffset.X = Box2.Min.X - Box1.Max.X;
             }
 
-            // Keep only the offset along one axis
-            if (seperateBoxOffset.Z > seperateBoxOffset.X)
+            // Keep only the offset along the axis with the smaller push
+            if (Math.Abs(seperateBoxOffset.Z) > Math.Abs(seperateBoxOffset.X))
             {
                 seperateBoxOffset.Z = 0;
             }

@@ -238,10 +238,10 @@ namespace PhantasmLib
             }
 
             // Below 0.5 of stick length requests Walk and above it Move. Exactly 0.5 leaves the
-            // request as it was. Move_Attack and a pending Tackle are not overridden by movement.
+            // request as it was. A running attack and a pending Tackle are not overridden by movement.
             if (leftThumbStick.Length() > 0)
             {
-                if(playerStatus != PlayerAnimStatus.Move_Attack && switch2Status != PlayerAnimStatus.Tackle)
+                if(playerStatus != PlayerAnimStatus.Move_Attack && playerStatus != PlayerAnimStatus.Quick_Attack && playerStatus != PlayerAnimStatus.Heavy_Attack && switch2Status != PlayerAnimStatus.Tackle)
                 {
                     if (leftThumbStick.Length() < 0.5f)
                     {

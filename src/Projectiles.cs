@@ -40,6 +40,7 @@ namespace PhantasmLib
         public Projectiles(int AssetHandlerArrayIndex)
         {
             AssetHandlerIndex = AssetHandlerArrayIndex;
+            removeTimer = Asset_Handler.projectiles[AssetHandlerIndex].removeTimer;
 
             NumberActive = 0;
             Position = new List<Vector3>();
@@ -61,7 +62,7 @@ namespace PhantasmLib
             RemoveListTimers = new List<float>();
 
             particles = new cParticle(Asset_Handler.projectiles[AssetHandlerIndex].idlePartileArrayIndex);
-            collParticles = new cParticle(Asset_Handler.projectiles[AssetHandlerIndex].idlePartileArrayIndex);
+            collParticles = new cParticle(Asset_Handler.projectiles[AssetHandlerIndex].collisionParticleAHIndex);
         }
 
         /// <summary>
@@ -111,11 +112,16 @@ namespace PhantasmLib
                 RemoveListTimers[i] += (float)gameTime.ElapsedGameTime.TotalMilliseconds / 1000F;
                 if (RemoveListTimers[i] > removeTimer)
                 {
-                    // Removing shifts later projectile indices down. Entries still queued keep
-                    // their old index numbers.
-                    removeProjectile(RemoveListIndices[i]);
+                    // Removing shifts later projectile indices down, so entries still queued
+                    // above the removed one move down with them.
+                    int removed = RemoveListIndices[i];
+                    removeProjectile(removed);
                     RemoveListIndices.RemoveAt(i);
                     RemoveListTimers.RemoveAt(i);
+                    for (int k = 0; k < RemoveListIndices.Count; k++)
+                        if (RemoveListIndices[k] > removed)
+                            RemoveListIndices[k]--;
+                    i--;
                 }
             }
 
@@ -346,14 +352,14 @@ namespace PhantasmLib
                     // Every per-projectile list must lose the same index, or later positions,
                     // velocities and rotations would belong to different projectiles. Removing an
                     // entry also shifts every later index down by one.
-                    this.NumberActive--;
-
                     Position.RemoveAt(index);
                     Velocity.RemoveAt(index);
                     rotations.RemoveAt(index);
                     previousDistance.RemoveAt(index);
                     ProjectileFlag.RemoveAt(index);
                     ProjectileCounter.RemoveAt(index);
+
+                    this.NumberActive--;
                 }
             }
             catch
@@ -490,9 +496,9 @@ namespace PhantasmLib
                 VertexDeclaration declaration = part.VertexDeclaration;
                 // Get vertex data as bytes
                 byte[] vertexData = new byte[stride * numVertices];
-                // The read starts at the beginning of the mesh's shared buffer and is sized from
-                // this part's stride and vertex count.
-                mesh.VertexBuffer.GetData(vertexData);
+                // The read starts at this part's first vertex in the mesh's shared buffer and is
+                // sized from this part's stride and vertex count.
+                mesh.VertexBuffer.GetData(part.StreamOffset + part.BaseVertex * stride, vertexData, 0, vertexData.Length, 1);
 
                 // Iterate through vertices (possibly) growing bounding box
                 for (int i = 0; i < vertexData.Length;)

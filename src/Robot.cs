@@ -173,10 +173,10 @@ namespace PhantasmLib
                 int numVertices = meshPart.NumVertices;
                 VertexDeclaration vd = meshPart.VertexDeclaration;
 
-                // The buffer is sized to this part only, and GetData fills it from the start of
-                // the mesh's vertex buffer.
+                // The buffer is sized to this part only, and GetData fills it from this part's
+                // first vertex in the mesh's vertex buffer.
                 byte[] vertexData = new byte[vertexStride * numVertices];
-                mesh.VertexBuffer.GetData(vertexData);
+                mesh.VertexBuffer.GetData(meshPart.StreamOffset + meshPart.BaseVertex * vertexStride, vertexData, 0, vertexData.Length, 1);
 
                 // Steps one whole vertex at a time; with a stride of 32, positions are read at
                 // offsets 0, 32, 64 and so on.
@@ -421,9 +421,9 @@ namespace PhantasmLib
                     {
                         CollisionDetectionPlayer();
                         
-                        // Milliseconds is only the millisecond part of the elapsed time, so a
-                        // frame of 1.2 s adds 200 and not 1200.
-                        AITimer += gameTime.ElapsedGameTime.Milliseconds;        //AI is updated by a random timer
+                        // TotalMilliseconds is the whole elapsed time, so a frame of 1.2 s adds
+                        // 1200.
+                        AITimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;        //AI is updated by a random timer
 
                         // AIInterval starts at 0, so the first updated frame always runs the AI.
                         if (AITimer >= AIInterval)
@@ -887,6 +887,9 @@ namespace PhantasmLib
                 {
                     // The shadow in toon mode is cast away from the nearest point light.
                     int nearestLight = Point_Light.getNearestLightID(Position);
+                    // With no point light found there is no light to cast the shadow from.
+                    if (nearestLight == -1)
+                        return;
                     Vector4 ptlightpos = Point_Light.getPosition(nearestLight);
                     lightdir = new Vector3(ptlightpos.X, ptlightpos.Y, ptlightpos.Z) - Position;
                     lightdir = Vector3.Normalize(lightdir);

@@ -101,6 +101,7 @@ namespace PhantasmLib
 
             newRobot.AIIntervalLower = TextParser.getFloatFromString(filestream.ReadLine());
             newRobot.AIIntervalUpper = TextParser.getFloatFromString(filestream.ReadLine());
+            filestream.Close();
 
             return (newRobot);
         }
@@ -131,9 +132,9 @@ namespace PhantasmLib
                 int stride = meshpart.VertexStride;
                 int vCount = meshpart.NumVertices;
                 byte[] vertexData = new byte[stride * vCount];
-                // Reads from the start of the mesh's shared buffer, not at this part's offset, and
-                // assumes position is the first 12 bytes of each vertex.
-                mesh.VertexBuffer.GetData<byte>(vertexData);
+                // Reads from this part's first vertex in the mesh's shared buffer, and assumes
+                // position is the first 12 bytes of each vertex.
+                mesh.VertexBuffer.GetData<byte>(meshpart.StreamOffset + meshpart.BaseVertex * stride, vertexData, 0, vertexData.Length, 1);
 
                 for (int i = 0; i < vertexData.Length; i += stride)
                 {

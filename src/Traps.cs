@@ -371,14 +371,14 @@ namespace PhantasmLib
         public void setToonPassParams(int i)
         {
             effect.CurrentTechnique = effect.Techniques["Toon"];
-            effect.Parameters["lightEnable"].SetValue(false);
+            effect.Parameters["lightEnable"].SetValue(true);
             effect.Parameters["view_proj_matrix"].SetValue(VIEW * PROJECTION);
             effect.Parameters["amb"].SetValue(Point_Light.getAmbient());
             int index = trapID[i];
             effect.Parameters["Texture"].SetValue(Asset_Handler.traps[index].diffuseTex);
             effect.Parameters["GlowTexture"].SetValue(Asset_Handler.glowMap);
             effect.Parameters["enableTextureScroll"].SetValue(false);
-            // The nearest point light is used. With none found (-1), lighting stays disabled.
+            // The nearest point light is used. With none found (-1), lighting is turned off.
             int pl1_index = Point_Light.getNearestLightID(position[i]);
 
             if (pl1_index != -1)

@@ -137,7 +137,7 @@ namespace PhantasmLib
             
 
             // Format: the box count, then for each box its bone ID, min x y z, max x y z and
-            // normal x y z, one value per line. The reader is never closed.
+            // normal x y z, one value per line.
             TextReader reader = new StreamReader(fileName + ".txt");
 
             numBoxes = int.Parse(reader.ReadLine());
@@ -186,6 +186,7 @@ namespace PhantasmLib
 
                 norm[i] = tempVec;
             }
+            reader.Close();
 
             BoundBox = new CustomBoundingBox(device, localBB, norm);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework;
 using PhantasmLib;
@@ -22,12 +23,12 @@ namespace PhantasmTests
             //three mace swings kill the character
             + "pad X\nwait 30\npad X\nwait 30\npad X\nwait 30\nshot\n"
             //a trap placed in the robot's way kills it
-            + "pad LeftStick 0 -1 x36\npad LeftStick 1 0 x26\nwait 1\npad B\nwait 1\npad LeftStick 1 0 x22\nwait 60\nshot\nwait 90\nshot\n"
+            + "pad LeftStick 0 -1 x32\npad LeftStick 1 0 x26\nwait 1\npad B\nwait 1\npad LeftStick 1 0 x22\nwait 60\nshot\nwait 90\nshot\n"
             //take the health, place the other trap; the second wave comes
             + "pad LeftStick 0 -1 x8\npad LeftStick -1 0 x20\nwait 1\npad RightShoulder\nwait 1\npad B\nwait 1\nshot\n"
             + "pad LeftStick 0 1 x60\npad LeftStick -1 0 x28\npad RightTrigger 1\nwait 40\nshot\n"
-            //the blaster kills the character, the trap the robot, and the level is won
-            + "pad X\nwait 60\npad X\nwait 60\nshot\n"
+            //the blaster kills the character (the buffered second shot plays out), the trap the robot, and the level is won
+            + "pad X\nwait 60\npad X\nwait 60\nshot\nwait 60\n"
             + "pad LeftStick 0 -1 x36\npad LeftStick -1 0 x32\nwait 100\nshot\nwait 200\nshot\n"));
 
         [Fact]
@@ -64,6 +65,8 @@ namespace PhantasmTests
             Assert.DoesNotContain("EnemyGrunt body", shots[4]);
             Assert.Contains("RobotSentry body", shots[4]);
             Assert.Contains("text \"You WRECKED :", shots[4]);
+            //the character coming from the east pushed the player back west, not into itself
+            Assert.True(LevelTests.PlayerX(shots[4]) < LevelTests.PlayerX(shots[3]));
             Assert.Contains("RobotSentry body", shots[5]);
             Assert.DoesNotContain("RobotSentry body", shots[6]);
         }
@@ -80,6 +83,68 @@ namespace PhantasmTests
             Assert.DoesNotContain("EnemyGrunt body", shots[10]);
             Assert.Contains("RobotSentry body", shots[10]);
             Assert.Contains("sprite Menu/Textures/btn_start", shots[11]);
+        }
+
+        [Fact]
+        public void ARobotInThePlayersWayShootsAndPushesThePlayerBack()
+        {
+            string[] shots = GameDriver.Shots(StartLevel1 + "pad LeftStick 1 0 x24\npad LeftStick 0 1 x44\npad LeftStick -1 0 x12\nwait 40\nshot\nwait 300\nshot\n");
+            //the bolt that hit the player stays there for the half second its script gives
+            Assert.Contains("text \"92\" 300 15", shots[0]);
+            Assert.Contains("mesh Projectiles/Models/RobotBolt", shots[0]);
+            //the robot coming from the east pushes the player west and does not drag it east
+            Assert.Contains("RobotSentry body", shots[1]);
+            Assert.True(LevelTests.PlayerX(shots[1]) <= LevelTests.PlayerX(shots[0]));
+        }
+
+        [Fact]
+        public void AnAttackPlaysOutWhileTheStickIsHeldPartly()
+        {
+            GameDriver.Shots(StartLevel1 + "pad LeftStick 1 0 x26\nwait 2\npad LeftStick -1 0 x50\nwait 2\npad RightTrigger 1\nwait 2\n"
+                + "pad X LeftStick 0 0.3\npad LeftStick 0 0.3 x5\n");
+            //walking slowly does not cancel the mace swing
+            Assert.Equal(PlayerAnimStatus.Quick_Attack, Player.playerStatus);
+        }
+
+        [Fact]
+        public void OverlappingEnemiesOfOneKindArePushedApartAlongTheShorterOverlap()
+        {
+            //level 0 loads the robot and the character; each second one stands 0.2 east and 0.6 south of the first
+            GameDriver.Shots("Enter\nwait 1\nEnter\nwait 2\n");
+            EnemyManager.Reinit();
+            EnemyManager.AddRobot(20, new Vector3(0, 0, 20), EnemyLookATType.PlayerPosition);
+            EnemyManager.AddRobot(20, new Vector3(0.2f, 0, 20.6f), EnemyLookATType.PlayerPosition);
+            EnemyManager.AddCharacter(10, new Vector3(10, 0, 20), EnemyLookATType.PlayerPosition);
+            EnemyManager.AddCharacter(10, new Vector3(10.2f, 0, 20.6f), EnemyLookATType.PlayerPosition);
+            GameTime frame = new GameTime(TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero, TimeSpan.Zero);
+            EnemyManager.update(frame, Matrix.Identity, false);
+            EnemyManager.draw(frame, Vector3.Zero, "DirectionalLightSpecular");
+            EnemyManager.update(frame, Matrix.Identity, false);
+            //both of each pair move apart along Z, the shorter overlap, and keep their X
+            IList<Vector3> at = EnemyManager.getPositionArray();
+            for (int first = 0; first < 4; first += 2)
+            {
+                Assert.True(at[first].Z < 20 && at[first + 1].Z > 20.6f);
+                Assert.Equal(first * 5, at[first].X);
+                Assert.Equal(first * 5 + 0.2f, at[first + 1].X);
+            }
+        }
+
+        [Fact]
+        public void ProjectilesLeaveTheRemovalQueueByTheirOwnIndex()
+        {
+            GameDriver.Shots("wait 1\n");
+            Projectiles bolts = new Projectiles(0);
+            //two bolts on the ground are queued for removal, the third flies up
+            bolts.addProjectile(Matrix.CreateTranslation(new Vector3(0, -1, 0)), Vector3.Zero);
+            bolts.addProjectile(Matrix.CreateTranslation(new Vector3(1, -1, 0)), Vector3.Zero);
+            bolts.addProjectile(Matrix.CreateTranslation(new Vector3(0, 50, 0)), Vector3.Zero);
+            GameTime frame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.3), TimeSpan.Zero, TimeSpan.FromSeconds(0.3));
+            for (int i = 0; i < 4; i++)
+                bolts.Update(frame, Matrix.Identity, new Vector3(0, 100, 0), false);
+            //a removal with an index past the end changes nothing
+            bolts.removeProjectile(5);
+            Assert.Equal(0, bolts.collision(new BoundingBox(new Vector3(-100, 10, -100), new Vector3(100, 1000, 100))));
         }
 
         [Fact]

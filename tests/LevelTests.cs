@@ -17,7 +17,7 @@ namespace PhantasmTests
             return shot.Split('\n').First(line => line.StartsWith("mesh Skinned Models/Hero body DirectionalLightSpecular"));
         }
 
-        static float PlayerX(string shot)
+        internal static float PlayerX(string shot)
         {
             return float.Parse(PlayerAt(shot).Split(' ')[5], System.Globalization.CultureInfo.InvariantCulture);
         }
