@@ -44,6 +44,8 @@ namespace Phantasm
 
         public PhantasmGame()
         {
+            //the content files write their numbers with a dot, whatever the machine's culture
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             graphics = new GraphicsDeviceManager(this);
             Content.RootDirectory = "Content";
         }

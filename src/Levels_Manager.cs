@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using System.IO;
-using System.Globalization;
 
 namespace PhantasmLib
 {
@@ -97,9 +96,9 @@ namespace PhantasmLib
                 levels.MinimapScriptName[i] = reader.ReadLine();
                 levels.backgroundMusicPath[i] = reader.ReadLine();
                 //read the spawn position
-                levels.playerSpawn[i].X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                levels.playerSpawn[i].Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                levels.playerSpawn[i].Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                levels.playerSpawn[i].X = float.Parse(reader.ReadLine());
+                levels.playerSpawn[i].Y = float.Parse(reader.ReadLine());
+                levels.playerSpawn[i].Z = float.Parse(reader.ReadLine());
 
                 //read the camera type and also if a custom camera offset is required
                 levels.camType[i] = reader.ReadLine();
@@ -109,28 +108,28 @@ namespace PhantasmLib
                 // later level reads shifted lines.
                 if (levels.camType[i] == "CAMERA_ORBIT")
                 {
-                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    levels.camZoom[i] = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine());
+                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine());
+                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine());
+                    levels.camZoom[i] = float.Parse(reader.ReadLine());
 
                 }
                 else if (levels.camType[i] == "CAMERA_SHOULDER")
                 {
-                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine());
+                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine());
+                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine());
                 }
                 else if (levels.camType[i] == "CAMERA_SIDESCROLL" || levels.camType[i] == "CAMERA_SIDESCROLLFIXED")
                 {
                     //read the camera position and target offsets
-                    levels.camPosOffset[i].X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    levels.camPosOffset[i].Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    levels.camPosOffset[i].Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camPosOffset[i].X = float.Parse(reader.ReadLine());
+                    levels.camPosOffset[i].Y = float.Parse(reader.ReadLine());
+                    levels.camPosOffset[i].Z = float.Parse(reader.ReadLine());
 
-                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    levels.camTarOffset[i].X = float.Parse(reader.ReadLine());
+                    levels.camTarOffset[i].Y = float.Parse(reader.ReadLine());
+                    levels.camTarOffset[i].Z = float.Parse(reader.ReadLine());
 
                 }
             }
@@ -165,7 +164,7 @@ namespace PhantasmLib
             levelObjects = new level_model[NumModels];
 
             //skip the sky height
-            float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+            float.Parse(reader.ReadLine());
 
             //this will read the levels script file and load all the levels that are specified in there.
             for (int i = 0; i < NumModels; i++)
@@ -174,15 +173,15 @@ namespace PhantasmLib
                 int WorldID = int.Parse(reader.ReadLine());
 
                 //scale
-                float X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                float Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                float Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                float X = float.Parse(reader.ReadLine());
+                float Y = float.Parse(reader.ReadLine());
+                float Z = float.Parse(reader.ReadLine());
                 Vector3 scale = new Vector3(X, Y, Z);
 
                 //position
-                float X1 = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                float Y1 = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                float Z1 = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                float X1 = float.Parse(reader.ReadLine());
+                float Y1 = float.Parse(reader.ReadLine());
+                float Z1 = float.Parse(reader.ReadLine());
                 Vector3 position = new Vector3(X1, Y1, Z1);
 
                 //the slam flag
@@ -239,15 +238,15 @@ namespace PhantasmLib
                     String temp = reader.ReadLine();
                     CamBoundingBoxID[i] = int.Parse(temp);
 
-                    float x = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    float y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    float z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    float x = float.Parse(reader.ReadLine());
+                    float y = float.Parse(reader.ReadLine());
+                    float z = float.Parse(reader.ReadLine());
                     
                     Vector3 vec1 = new Vector3(x, y, z);
 
-                    x = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
-                    z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                    x = float.Parse(reader.ReadLine());
+                    y = float.Parse(reader.ReadLine());
+                    z = float.Parse(reader.ReadLine());
                     
                     Vector3 vec2 = new Vector3(x, y, z);
 

@@ -6,7 +6,6 @@ using System.Linq;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using System.IO;
-using System.Globalization;
 
 //This class holds all the information for the level select screen such as 
 //Buttons, Graphical Backgrounds and 3D Viewport for when the player is flying to each level
@@ -152,13 +151,13 @@ namespace PhantasmLib
                 scriptRoot[i] = levelScript.ReadLine();
                 modelRoot[i] = levelScript.ReadLine();
                 textureRoot[i] = levelScript.ReadLine();
-                float one = float.Parse(levelScript.ReadLine(), CultureInfo.InvariantCulture);
-                float two = float.Parse(levelScript.ReadLine(), CultureInfo.InvariantCulture);
-                float three = float.Parse(levelScript.ReadLine(), CultureInfo.InvariantCulture);
+                float one = float.Parse(levelScript.ReadLine());
+                float two = float.Parse(levelScript.ReadLine());
+                float three = float.Parse(levelScript.ReadLine());
                 camPosition[i] = new Vector3(one, two, three);
-                one = float.Parse(levelScript.ReadLine(), CultureInfo.InvariantCulture);
-                two = float.Parse(levelScript.ReadLine(), CultureInfo.InvariantCulture);
-                three = float.Parse(levelScript.ReadLine(), CultureInfo.InvariantCulture);
+                one = float.Parse(levelScript.ReadLine());
+                two = float.Parse(levelScript.ReadLine());
+                three = float.Parse(levelScript.ReadLine());
                 camTar[i] = new Vector3(one, two, three);
             }
             levelScript.Close();
@@ -212,8 +211,8 @@ namespace PhantasmLib
                 //if the texture isnt resized to fit the screen we have to read the position
                 //where it is drawn
                 BK_Options = Background_Options.ORIGINAL_SIZE;
-                backgroundPos.X = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                backgroundPos.Y = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
+                backgroundPos.X = float.Parse(menuScript.ReadLine());
+                backgroundPos.Y = float.Parse(menuScript.ReadLine());
             }
 
             // All background sounds are stopped before this menu's music starts, so opening a menu
@@ -267,9 +266,9 @@ namespace PhantasmLib
                     if (Character_Handler.getIndexFromID(Vy) == -1)
                         Character_Handler.LoadLevelCharacters(Asset_Handler.getEnemyName(Vy));
                     //read position
-                    float X = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    float Y = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    float Z = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
+                    float X = float.Parse(menuScript.ReadLine());
+                    float Y = float.Parse(menuScript.ReadLine());
+                    float Z = float.Parse(menuScript.ReadLine());
                     //create character
                     //no need to set lookat, particles, target, hue as this this is being drawn for the
                     //viewport
@@ -296,9 +295,9 @@ namespace PhantasmLib
                     if (Robot_Handler.getIndexFromID(Vy) == -1)
                         Robot_Handler.LoadLevelRobot(Asset_Handler.getEnemyName(Vy));
                     //read position
-                    float X = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    float Y = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    float Z = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
+                    float X = float.Parse(menuScript.ReadLine());
+                    float Y = float.Parse(menuScript.ReadLine());
+                    float Z = float.Parse(menuScript.ReadLine());
                     //create robot
                     //no need to set lookat, particles, target, hue as this this is being drawn for the
                     //viewport
@@ -320,9 +319,9 @@ namespace PhantasmLib
                 // a player.
                 if (LevelID.Contains("DRAW_SETPLAYER_"))
                 {
-                    float X = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    float Y = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    float Z = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
+                    float X = float.Parse(menuScript.ReadLine());
+                    float Y = float.Parse(menuScript.ReadLine());
+                    float Z = float.Parse(menuScript.ReadLine());
                     // playerPos must be set before loadViewPortPlayer, because the Characters
                     // constructor receives viewports.playerPos.
                     viewports.playerPos = new Vector3(X, Y, Z);
@@ -354,13 +353,13 @@ namespace PhantasmLib
                     sliders[i].BGTex = Asset_Handler.getTextureFromFilePath(textureFolder + texName + ".png");
                     texName = menuScript.ReadLine();
                     sliders[i].Tex = Asset_Handler.getTextureFromFilePath(textureFolder + texName + ".png");
-                    sliders[i].Min = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    sliders[i].Max = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    sliders[i].step = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    sliders[i].value = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
+                    sliders[i].Min = float.Parse(menuScript.ReadLine());
+                    sliders[i].Max = float.Parse(menuScript.ReadLine());
+                    sliders[i].step = float.Parse(menuScript.ReadLine());
+                    sliders[i].value = float.Parse(menuScript.ReadLine());
                     // Both Parse calls are arguments of one constructor call, and C# evaluates
                     // arguments left to right, so X is read before Y.
-                    sliders[i].position = new Vector2(float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture), float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture));
+                    sliders[i].position = new Vector2(float.Parse(menuScript.ReadLine()), float.Parse(menuScript.ReadLine()));
                     sliders[i].Identifier = menuScript.ReadLine();
 
                 }
@@ -376,8 +375,8 @@ namespace PhantasmLib
                 {
                     string texName = menuScript.ReadLine();
                     graphics[i].Image = Asset_Handler.getTextureFromFilePath(textureFolder + texName + ".png");
-                    float x = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    float y = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
+                    float x = float.Parse(menuScript.ReadLine());
+                    float y = float.Parse(menuScript.ReadLine());
                     graphics[i].Start_Position = new Vector2(x, y);
                 }
             }
@@ -407,8 +406,8 @@ namespace PhantasmLib
                     buttons[i].Image = Asset_Handler.getTextureFromFilePath(textureFolder + texName + ".png");
 
                     //read button position
-                    float x = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    float y = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
+                    float x = float.Parse(menuScript.ReadLine());
+                    float y = float.Parse(menuScript.ReadLine());
                     buttons[i].Position = new Vector2(x, y);
 
                     //read button behaviour
@@ -571,8 +570,8 @@ namespace PhantasmLib
                         buttons[i].RolloverAction = ANIMATION2D.SCALE_UPDOWN;
 
                     //read the button speed and distance for animations
-                    buttons[i].distance = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
-                    buttons[i].speed = float.Parse(menuScript.ReadLine(), CultureInfo.InvariantCulture);
+                    buttons[i].distance = float.Parse(menuScript.ReadLine());
+                    buttons[i].speed = float.Parse(menuScript.ReadLine());
                 }
 
                 //make the first button the currently selected button
@@ -640,20 +639,20 @@ namespace PhantasmLib
 
             // This value is parsed only so the line is consumed. It must still be a valid float,
             // or the parse throws.
-            float.Parse(levelObjectScript.ReadLine(), CultureInfo.InvariantCulture);
+            float.Parse(levelObjectScript.ReadLine());
 
             //load all the models and their information for the level
             for (int i = 0; i < NumModels; i++)
             {
                 int texID = int.Parse(levelObjectScript.ReadLine());
                 int modelID = int.Parse(levelObjectScript.ReadLine());
-                float one = float.Parse(levelObjectScript.ReadLine(), CultureInfo.InvariantCulture);
-                float two = float.Parse(levelObjectScript.ReadLine(), CultureInfo.InvariantCulture);
-                float three = float.Parse(levelObjectScript.ReadLine(), CultureInfo.InvariantCulture);
+                float one = float.Parse(levelObjectScript.ReadLine());
+                float two = float.Parse(levelObjectScript.ReadLine());
+                float three = float.Parse(levelObjectScript.ReadLine());
                 Vector3 pos = new Vector3(one, two, three);
-                float one2 = float.Parse(levelObjectScript.ReadLine(), CultureInfo.InvariantCulture);
-                float two2 = float.Parse(levelObjectScript.ReadLine(), CultureInfo.InvariantCulture);
-                float three2 = float.Parse(levelObjectScript.ReadLine(), CultureInfo.InvariantCulture);
+                float one2 = float.Parse(levelObjectScript.ReadLine());
+                float two2 = float.Parse(levelObjectScript.ReadLine());
+                float three2 = float.Parse(levelObjectScript.ReadLine());
                 Vector3 ScaleRotater = new Vector3(one2, two2, three2);
                 int AttachedPart = int.Parse(levelObjectScript.ReadLine());
                 //-1 indicates no atached model

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -112,26 +111,26 @@ namespace PhantasmLib
             y = inFile.ReadLine();
             z = inFile.ReadLine();
             float fX, fY, fZ;
-            fX = float.Parse(x, CultureInfo.InvariantCulture);
-            fY = float.Parse(y, CultureInfo.InvariantCulture);
-            fZ = float.Parse(z, CultureInfo.InvariantCulture);
+            fX = float.Parse(x);
+            fY = float.Parse(y);
+            fZ = float.Parse(z);
             ExternalForce = new Vector3(fX, fY, fZ);
             #endregion 
             #region Emit Postion-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
-            fY = (float.Parse(y, CultureInfo.InvariantCulture));
-            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
+            fY = (float.Parse(y));
+            fZ = (float.Parse(z));
 
             EmitPosition = new Vector3(fX, fY, fZ);
             #endregion
             #region Emit Radius-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
-            fY = (float.Parse(y, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
+            fY = (float.Parse(y));
 
             EmitRadius = new Vector2(fX, fY);
             #endregion
@@ -139,70 +138,70 @@ namespace PhantasmLib
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
-            fY = (float.Parse(y, CultureInfo.InvariantCulture));
-            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
+            fY = (float.Parse(y));
+            fZ = (float.Parse(z));
             EmitRange = new Vector3(fX, fY, fZ);
             #endregion
             #region Min Velocity-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
-            fY = (float.Parse(y, CultureInfo.InvariantCulture));
-            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
+            fY = (float.Parse(y));
+            fZ = (float.Parse(z));
             MinimumVelocity = new Vector3(fX, fY, fZ);
             #endregion
             #region Max Velocity-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
-            fY = (float.Parse(y, CultureInfo.InvariantCulture));
-            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
+            fY = (float.Parse(y));
+            fZ = (float.Parse(z));
             MaximumVelocity = new Vector3(fX, fY, fZ);
             #endregion
             #region Min Acceleration-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
-            fY = (float.Parse(y, CultureInfo.InvariantCulture));
-            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
+            fY = (float.Parse(y));
+            fZ = (float.Parse(z));
             MinimumAcceleration = new Vector3(fX, fY, fZ);
             #endregion
             #region Max Acceleration-------------------------------
             x = inFile.ReadLine();
             y = inFile.ReadLine();
             z = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
-            fY = (float.Parse(y, CultureInfo.InvariantCulture));
-            fZ = (float.Parse(z, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
+            fY = (float.Parse(y));
+            fZ = (float.Parse(z));
             MaximumAcceleration = new Vector3(fX, fY, fZ);
             #endregion
             #region LifeSpan-------------------------------
             x = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
             MinimumLifetime = (fX);
             x = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
             MaximumLifetime = (fX);
             #endregion
             #region Size Start end-------------------------------
             // The file order is min start, min end, max start, max end, which differs from the
             // order the fields are declared in.
             x = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
             MinimumStartSize = (fX);
             x = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
             MinimumEndSize = (fX);
 
             x = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
             MaximumStartSize = (fX);
             x = inFile.ReadLine();
-            fX = (float.Parse(x, CultureInfo.InvariantCulture));
+            fX = (float.Parse(x));
             MaximumEndSize = fX;
             #endregion
             #region Emit per frame-------------------------------
@@ -255,9 +254,9 @@ namespace PhantasmLib
                 r = inFile.ReadLine();
                 float fXr, fYr, fZr;
                 int j_int;
-                fXr = float.Parse(xr, CultureInfo.InvariantCulture);
-                fYr = float.Parse(yr, CultureInfo.InvariantCulture);
-                fZr = float.Parse(zr, CultureInfo.InvariantCulture);
+                fXr = float.Parse(xr);
+                fYr = float.Parse(yr);
+                fZr = float.Parse(zr);
                 j_int = Int32.Parse(r);
                 // Each channel is parsed as a float and then cast to byte. For example "200.7"
                 // becomes 200. Values outside 0-255 are not clamped here.
@@ -269,7 +268,7 @@ namespace PhantasmLib
             #endregion
             #region extra-------------------------------
             x = inFile.ReadLine();
-            roatationSpeed = (float.Parse(x, CultureInfo.InvariantCulture));
+            roatationSpeed = (float.Parse(x));
             x = inFile.ReadLine();
             // Only the exact text "InverseSourceAlpha" selects that blend. Any other text,
             // including a different letter case, gives Blend.One.

@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Microsoft.Xna.Framework.Graphics;
 using PhantasmLib;
 using Xunit;
@@ -41,6 +43,23 @@ namespace PhantasmTests
             string shot = GameDriver.Shots(StartLevel0 + "pad LeftStick 0 1 x100\npad LeftStick 1 0 x14\npad LeftStick 0 1 x70\npad LeftStick 1 0 x3\npad LeftStick 0 -1 x20\nshot\n")[0];
             Assert.InRange(PlayerX(shot), 4f, 4.5f);
             Assert.InRange(float.Parse(PlayerAt(shot).Split(' ')[7], System.Globalization.CultureInfo.InvariantCulture), -41f, -40f);
+        }
+
+        [Fact]
+        public void ALevelReadsItsDotNumbersUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                string shot = GameDriver.Shots(StartLevel0 + "shot\n")[0];
+                Assert.Contains("mesh Levels/Level0/Models/wall wall DirectionalLight 4.5 0 -17.5", shot);
+                Assert.Contains("mesh skybox/sky_skybox sky BasicEffect 6 7.5 12", shot);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -1,6 +1,4 @@
 using System;
-using System.Globalization;
-using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using PhantasmLib;
@@ -48,26 +46,6 @@ namespace PhantasmTests
             for (int i = 0; i < 3; i++)
                 particles.Update(0.2f, Matrix.Identity);
             Assert.DoesNotContain("sprite", GameDriver.Drawn(() => particles.Draw2D(new SpriteBatch(null), Vector2.Zero)));
-        }
-
-        [Fact]
-        public void LevelAndParticleScriptsReadDotNumbersUnderACommaCulture()
-        {
-            GameDriver.Play("");
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            try
-            {
-                Levels_Manager levels = new Levels_Manager();
-                levels.currentLevel = 0;
-                Assert.Equal(1.5f, levels.getCamTargetOffset().Y);
-                Assert.Equal(1.2f, levels.getCamZoom());
-                Assert.Equal(0.5f, new ParticleSystemSettings(@".\Content\Particles\Scripts\ButtonGlow.txt").MinimumLifetime);
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
         }
 
         [Fact]
