@@ -494,10 +494,9 @@ namespace PhantasmLib
                     {
                         CollisionDetectionPlayer();
 
-                        // This uses the Milliseconds component (0 to 999), not TotalMilliseconds.
-                        // A single frame longer than a second adds only the part past the whole
-                        // seconds.
-                        AITimer += gameTime.ElapsedGameTime.Milliseconds;
+                        // This uses the whole elapsed time, so a frame longer than a second adds all
+                        // of it.
+                        AITimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
                         // AIIntervalLower and AIIntervalUpper are in milliseconds. Each expiry
                         // draws a new interval, so decisions are not evenly spaced. It also

@@ -196,9 +196,8 @@ namespace PhantasmLib
             // if health rises above 20 by other means.
             if (health < 20)
             {
-                // This adds only the Milliseconds component of the elapsed time, which is 0 to
-                // 999, not the total.
-                healthTimer += gameTime.ElapsedGameTime.Milliseconds;
+                // This adds the whole elapsed time in milliseconds.
+                healthTimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (healthTimer >= 3000)
                 {
                     health += 5;

@@ -195,9 +195,8 @@ namespace PhantasmLib
                     {
                         Single temp = Nodes[i].rateOfSpawn; 
 
-                        // Milliseconds is only the millisecond part of the elapsed time. A frame
-                        // of 1.2 s adds 0.2, not 1.2.
-                        Nodes[i].elapsedTime += gameTime.ElapsedGameTime.Milliseconds * .001f; //Updates the timer
+                        // The whole elapsed time in seconds: a frame of 1.2 s adds 1.2.
+                        Nodes[i].elapsedTime += (float)gameTime.ElapsedGameTime.TotalSeconds; //Updates the timer
 
                         // rateOfSpawn is in seconds between spawns. For example 0.5 spawns one
                         // enemy every half second until MaxChar is reached.

@@ -196,7 +196,7 @@ namespace PhantasmLib
             VIEW = view;
             // Accumulated here and reset only when the weapon changes; nothing else in this class
             // reads it.
-            elapsedTime += gameTime.ElapsedGameTime.Milliseconds;
+            elapsedTime += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             if (weaponID != -1)
             {
@@ -212,7 +212,7 @@ namespace PhantasmLib
                 { 
                     AnimPlayer.Update(gameTime.ElapsedGameTime, true, world);                         
                  }
-                weaponElapsedTime += gameTime.ElapsedGameTime.Milliseconds;
+                weaponElapsedTime += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                                
                 // Effects and projectiles start only once the per-weapon delay has passed since
                 // the attack began. The delay is stored in milliseconds, for example a 0.5 second
@@ -223,7 +223,7 @@ namespace PhantasmLib
                     if (particles != null)
                     {
                         // A static prop's offset is in props, a skinned prop's in skinProps.
-                        particles.Update(gameTime.ElapsedGameTime.Milliseconds, Matrix.CreateTranslation(weaponID < Asset_Handler.NumProps ? Asset_Handler.props[weaponID].offset : Asset_Handler.skinProps[weaponID - Asset_Handler.NumProps].offset) * world);
+                        particles.Update((float)gameTime.ElapsedGameTime.TotalSeconds, Matrix.CreateTranslation(weaponID < Asset_Handler.NumProps ? Asset_Handler.props[weaponID].offset : Asset_Handler.skinProps[weaponID - Asset_Handler.NumProps].offset) * world);
                        
                     }
 

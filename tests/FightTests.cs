@@ -40,10 +40,11 @@ namespace PhantasmTests
             Assert.DoesNotContain("PickupWeapon", shots[1]);
             Assert.Contains("text \"2\" 14 484", shots[1]);
             Assert.Contains("text \"1\" 14 544", shots[1]);
-            Assert.Contains("text \"58\" 300 15", shots[6]);
+            //the health pick-up adds its 30 once
+            Assert.Contains("text \"48\" 300 15", shots[6]);
             Assert.DoesNotContain("PickupHealth", shots[7]);
-            Assert.Contains("text \"88\" 300 15", shots[7]);
-            Assert.Contains("text \"88\" 300 15", shots[8]);
+            Assert.Contains("text \"78\" 300 15", shots[7]);
+            Assert.Contains("text \"78\" 300 15", shots[8]);
         }
 
         [Fact]
