@@ -192,12 +192,9 @@ namespace Microsoft.Xna.Framework.Audio
             IsStopped = true;
         }
 
-        public bool IsDisposed { get; private set; }
-
         public void Dispose()
         {
             Stop(AudioStopOptions.Immediate);
-            IsDisposed = true;
         }
 
         public void Apply3D(AudioListener listener, AudioEmitter emitter)

@@ -236,12 +236,9 @@ namespace Microsoft.Xna.Framework.Graphics
         public string Name { get; set; }
         internal GraphicsDevice GraphicsDevice;
 
-        // Nothing is held on a device here; marks the resource as released.
-        public bool IsDisposed { get; private set; }
-
+        // Nothing is held on a device here, so there is nothing to release.
         public void Dispose()
         {
-            IsDisposed = true;
         }
     }
 
