@@ -441,20 +441,18 @@ namespace PhantasmLib
 
             for (int i = 0; i < length2; i++)
             {
-                StreamReader reader = File.OpenText(fileN2[i]);
+                using StreamReader reader = File.OpenText(fileN2[i]);
                 enemyInfo[i].ID = Int32.Parse(reader.ReadLine());
                 enemyInfo[i].Type = EnemyType.ROBOT;
                 enemyInfo[i].Name = reader.ReadLine();
-                reader.Close();
             }
             for (int i = length2; i < length2 + fileN.Length; i++)
             {
                 int j = i - length2;
-                StreamReader reader = File.OpenText(fileN[j]);
+                using StreamReader reader = File.OpenText(fileN[j]);
                 enemyInfo[i].ID = Int32.Parse(reader.ReadLine());
                 enemyInfo[i].Type = EnemyType.CHARACTER;
                 enemyInfo[i].Name = reader.ReadLine();
-                reader.Close();
             }
         }
 

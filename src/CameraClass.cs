@@ -64,7 +64,7 @@ namespace PhantasmLib
     {
         cameraModel = cModel;
 
-        StreamReader Reader = File.OpenText(scriptPath);
+        using StreamReader Reader = File.OpenText(scriptPath);
         //however many cameras there are
         string tmpstring = Reader.ReadLine();
         // The file format is a count line, then for each camera one ID line followed by X, Y and Z
@@ -85,7 +85,6 @@ namespace PhantasmLib
             // updateScriptedCamera is never reached from file data.
             scriptedCameras[i].Type = true;
         }
-        Reader.Close();
     }
 
     #endregion

@@ -40,7 +40,7 @@ namespace PhantasmLib
             // The script is read one value per line, in a fixed order: ambient R, G, B, the light
             // count, then per light its ID, position, color and attenuation, then a separator
             // line.
-            StreamReader reader = File.OpenText(LightScriptPath);
+            using StreamReader reader = File.OpenText(LightScriptPath);
 
             Ambient.X = convertString(reader);
             Ambient.Y = convertString(reader);
@@ -110,7 +110,6 @@ namespace PhantasmLib
                 // on its first call.
                 boundBox[i] = new SM_CustomBoundingBox(dev, bb);
             }
-            reader.Close();
 
             elapsedTime = 0;
             // Setting doOnce again makes the next draw() place each new light's picking box.

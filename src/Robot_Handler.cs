@@ -38,7 +38,7 @@ namespace PhantasmLib
             // The script's line order is fixed: ID, model name, texture base name, ignored color,
             // uv flag, uv speed, Y offset, health, then the two AI interval bounds after the mesh
             // loop.
-            StreamReader filestream = File.OpenText(".\\Content\\Robots\\Models\\Scripts\\" + ScriptPath + ".txt");
+            using StreamReader filestream = File.OpenText(".\\Content\\Robots\\Models\\Scripts\\" + ScriptPath + ".txt");
             
             newRobot.ID = int.Parse(filestream.ReadLine());
             
@@ -101,7 +101,6 @@ namespace PhantasmLib
 
             newRobot.AIIntervalLower = TextParser.getFloatFromString(filestream.ReadLine());
             newRobot.AIIntervalUpper = TextParser.getFloatFromString(filestream.ReadLine());
-            filestream.Close();
 
             return (newRobot);
         }

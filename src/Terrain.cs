@@ -72,7 +72,7 @@ namespace PhantasmLib
             // The script is read line by line in a fixed order: height map path, side length,
             // weight image, four diffuse textures, two unused segment lines, then height scale.
             // Changing the order breaks parsing.
-            ScriptReader = System.IO.File.OpenText(ScriptPath);
+            using System.IO.StreamReader ScriptFile = ScriptReader = System.IO.File.OpenText(ScriptPath);
             TerrainPath = ScriptReader.ReadLine();
             // The map is always square; one number sets both WIDTH and HEIGHT.
             WIDTH = HEIGHT = int.Parse(ScriptReader.ReadLine());
@@ -84,7 +84,6 @@ namespace PhantasmLib
             string Xsegment = ScriptReader.ReadLine();
             string Ysegment = ScriptReader.ReadLine();
             heightScale = float.Parse(ScriptReader.ReadLine());
-            ScriptReader.Close();
 
             
             device = dev;
@@ -125,7 +124,7 @@ namespace PhantasmLib
         void LoadHeightData()
         {
 			smoothHeight = new float[WIDTH,HEIGHT];
-            System.IO.FileStream FS = new System.IO.FileStream(TerrainPath,
+            using System.IO.FileStream FS = new System.IO.FileStream(TerrainPath,
 				System.IO.FileMode.Open, System.IO.FileAccess.Read);
 			System.IO.BinaryReader StrReader = new System.IO.BinaryReader(FS);
 			

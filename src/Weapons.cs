@@ -138,7 +138,7 @@ namespace PhantasmLib
 
             // Format: the box count, then for each box its bone ID, min x y z, max x y z and
             // normal x y z, one value per line.
-            TextReader reader = new StreamReader(fileName + ".txt");
+            using TextReader reader = new StreamReader(fileName + ".txt");
 
             numBoxes = int.Parse(reader.ReadLine());
             boxBoneID = new int[numBoxes];
@@ -186,7 +186,6 @@ namespace PhantasmLib
 
                 norm[i] = tempVec;
             }
-            reader.Close();
 
             BoundBox = new CustomBoundingBox(device, localBB, norm);
         }
