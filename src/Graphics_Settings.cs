@@ -40,13 +40,13 @@ namespace PhantasmLib
             FullScreen = TextParser.getBoolFromString(reader.ReadLine());
 
 
-            byte tmp1 = TextParser.getByteFromString(reader.ReadLine());
-            byte tmp2 = TextParser.getByteFromString(reader.ReadLine());
-            byte tmp3 = TextParser.getByteFromString(reader.ReadLine());
-            byte tmp4 = TextParser.getByteFromString(reader.ReadLine());
+            byte red = TextParser.getByteFromString(reader.ReadLine());
+            byte green = TextParser.getByteFromString(reader.ReadLine());
+            byte blue = TextParser.getByteFromString(reader.ReadLine());
+            byte alpha = TextParser.getByteFromString(reader.ReadLine());
 
             // Channel order follows the Color constructor: red, green, blue, alpha.
-            ClearColor = new Color(tmp1, tmp2, tmp3, tmp4);
+            ClearColor = new Color(red, green, blue, alpha);
 
             //for shaders
             ShaderTechnique = TextParser.getStringFromString(reader.ReadLine());
