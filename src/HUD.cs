@@ -194,8 +194,8 @@ namespace PhantasmLib {
             // Initializing score icon
             if (TextParser.getBoolFromString(playerHUDScript.ReadLine())) {
                 string scoreIconTexture = TextParser.getStringFromString(playerHUDScript.ReadLine());
-                string playHUAD_ScroXNB = prefix + scoreIconTexture + ".dds";     // the texture
-                pScoreIcon = Asset_Handler.getTextureFromFilePath(playHUAD_ScroXNB);
+                string scoreIconPath = prefix + scoreIconTexture + ".dds";     // the texture
+                pScoreIcon = Asset_Handler.getTextureFromFilePath(scoreIconPath);
                 // getting G_Icon texture
                 float YPos, XPos;
                 // determining initial draw position
@@ -362,8 +362,8 @@ namespace PhantasmLib {
 
             // This flag decides whether the distance block follows. Its value is not stored, so
             // turning it off only skips reading those settings.
-            bool temp = TextParser.getBoolFromString(enemyHUDScript.ReadLine());
-            if (temp) {
+            bool drawDistance = TextParser.getBoolFromString(enemyHUDScript.ReadLine());
+            if (drawDistance) {
                 xPos = TextParser.getFloatFromString(enemyHUDScript.ReadLine());
                 yPos = TextParser.getFloatFromString(enemyHUDScript.ReadLine());
                 distancePosition = new Vector2(xPos, yPos);
@@ -431,9 +431,9 @@ namespace PhantasmLib {
             if (pMakeScoreBar) {
                 SB.Draw(pScoreBarBG, pScoreBarPos, Color.White);
                 int scoreWidht = (int)((float)pScoreBar.Width * (Player.getScore() / 100.0f));
-                Rectangle destHealth = new Rectangle((int)pScoreBarPos.X, (int)pScoreBarPos.Y, scoreWidht, pScoreBar.Height);
-                Rectangle sourceHealth = new Rectangle(0, 0, scoreWidht, pScoreBar.Height);
-                SB.Draw(pScoreBar, destHealth, sourceHealth, Color.White);
+                Rectangle destScore = new Rectangle((int)pScoreBarPos.X, (int)pScoreBarPos.Y, scoreWidht, pScoreBar.Height);
+                Rectangle sourceScore = new Rectangle(0, 0, scoreWidht, pScoreBar.Height);
+                SB.Draw(pScoreBar, destScore, sourceScore, Color.White);
             }
             if (pScoremakeString) {
                 SB.DrawString(SF, Player.getScore().ToString(), pScoreStringPosition, Color.White);
@@ -485,13 +485,13 @@ namespace PhantasmLib {
                 // player marker, so the two must be changed together, and are shifted left by the
                 // scrolled source window. With drawNames on, the name list is indexed alongside the
                 // position list and must be at least as long.
-                IList<Vector3> TransildepositionArray = EnemyManager.getPositionArray();
+                IList<Vector3> enemyPositions = EnemyManager.getPositionArray();
                 IList<string> enemyNames = new List<string>();
                 if (drawNames) { enemyNames = EnemyManager.getNames(); }
-                for (int i = 0; i < TransildepositionArray.Count; i++) {
-                    percent = (TransildepositionArray[i].Z - levelModelsMinZ) / (levelModelsMaxZ - levelModelsMinZ);
+                for (int i = 0; i < enemyPositions.Count; i++) {
+                    percent = (enemyPositions[i].Z - levelModelsMinZ) / (levelModelsMaxZ - levelModelsMinZ);
                     playerAmount = miniMap.Width * percent; ;
-                    percent = (TransildepositionArray[i].X - levelModelsMaxX) / (levelModelsMinX - levelModelsMaxX);
+                    percent = (enemyPositions[i].X - levelModelsMaxX) / (levelModelsMinX - levelModelsMaxX);
                     playerAmountY = miniMap.Height * percent;
                     SB.Draw(minimapEnemy, new Vector2(playerAmount + miniMapDestRectangle.X - sourceRectange.X,
                         miniMapDestRectangle.Y + playerAmountY * 2), Color.White);
