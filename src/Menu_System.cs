@@ -798,16 +798,16 @@ namespace PhantasmLib
 
             #region Camera Movement
             //get the level camera
-            Matrix bobRollview = Matrix.CreateLookAt(camPosition[viewports.levelID], camTar[viewports.levelID], Vector3.Up);
+            Matrix levelView = Matrix.CreateLookAt(camPosition[viewports.levelID], camTar[viewports.levelID], Vector3.Up);
 
             //pass the camera to the level 
-            level_model.update(bobRollview);
+            level_model.update(levelView);
 
             //update the player in viewport
             if (viewports.player != null)
                 viewports.player.update(
                   gameTime,
-                 bobRollview,
+                 levelView,
                    Vector3.Zero, 0.01f);
 
             //update only the currently visible characters in viewport
@@ -817,7 +817,7 @@ namespace PhantasmLib
                 {
                     viewports.DisplayCharacters[i].update(
                      gameTime,
-                    bobRollview,
+                    levelView,
                    Vector3.Zero, 0.01f);
                 }
             }
@@ -1230,8 +1230,7 @@ namespace PhantasmLib
 
         public float getSliderValue()
         {
-            int IDSLIDER = buttons[currentButton].SliderID;
-            return sliders[IDSLIDER].value;
+            return sliders[buttons[currentButton].SliderID].value;
         }
 
 
@@ -1292,11 +1291,11 @@ namespace PhantasmLib
             //by the viewport
             if (viewports.DisplayRobot != null)
             {
-                Matrix bobRollview = Matrix.CreateLookAt(camPosition[viewports.levelID], camTar[viewports.levelID], Vector3.Up);
+                Matrix levelView = Matrix.CreateLookAt(camPosition[viewports.levelID], camTar[viewports.levelID], Vector3.Up);
                 
 
                 for (int i = 0; i < viewports.DisplayRobot.Count; i++)
-                    viewports.DisplayRobot[i].Draw(gameTime, bobRollview, 
+                    viewports.DisplayRobot[i].Draw(gameTime, levelView, 
                         PROJECTION, TechFlagRobots, camPosition[viewports.levelID]);
             }
 
