@@ -156,8 +156,8 @@ namespace PhantasmLib
             //the first thing in the Levels Models.txt is a number that specified the number of models used
             StreamReader reader = new StreamReader(Path + "\\Level Models.txt");
             // Level Models.txt starts with the model count, then the sky height, then 10 lines per
-            // model: model ID, world ID, three scale floats, three position floats and the SLAM
-            // flag.
+            // model: world ID, model ID, three position floats, three rotation floats and the light
+            // ID.
             NumModels = int.Parse(reader.ReadLine());
             NumModelsVisible = 0;
             NumModelsNotVisible = 0;
@@ -169,31 +169,31 @@ namespace PhantasmLib
             //this will read the levels script file and load all the levels that are specified in there.
             for (int i = 0; i < NumModels; i++)
             {
-                int ModelID = int.Parse(reader.ReadLine());
                 int WorldID = int.Parse(reader.ReadLine());
+                int ModelID = int.Parse(reader.ReadLine());
 
-                //scale
+                //position
                 float X = float.Parse(reader.ReadLine());
                 float Y = float.Parse(reader.ReadLine());
                 float Z = float.Parse(reader.ReadLine());
-                Vector3 scale = new Vector3(X, Y, Z);
+                Vector3 position = new Vector3(X, Y, Z);
 
-                //position
+                //rotation
                 float X1 = float.Parse(reader.ReadLine());
                 float Y1 = float.Parse(reader.ReadLine());
                 float Z1 = float.Parse(reader.ReadLine());
-                Vector3 position = new Vector3(X1, Y1, Z1);
+                Vector3 rotation = new Vector3(X1, Y1, Z1);
 
-                //the slam flag
-                int SLAMFlag = int.Parse(reader.ReadLine());
+                //the light ID
+                int lightID = int.Parse(reader.ReadLine());
                 //make all negative values into -1's
-                if (SLAMFlag < 0)
+                if (lightID < 0)
                 {
-                    SLAMFlag = -1;
+                    lightID = -1;
                 }
 
 
-                levelObjects[i] = new level_model(dev, cont, proj, WorldID, ModelID, scale, position,SLAMFlag);
+                levelObjects[i] = new level_model(dev, cont, proj, ModelID, WorldID, position, rotation,lightID);
                 
                 
             }
@@ -235,8 +235,7 @@ namespace PhantasmLib
 
                 for (int i = 0; i < numCamBoundingBoxes; i++)
                 {
-                    String temp = reader.ReadLine();
-                    CamBoundingBoxID[i] = int.Parse(temp);
+                    CamBoundingBoxID[i] = int.Parse(reader.ReadLine());
 
                     float x = float.Parse(reader.ReadLine());
                     float y = float.Parse(reader.ReadLine());
