@@ -327,7 +327,6 @@ namespace PhantasmLib
 
 
             // Create initial variables to hold min and max xyz values for the mesh parts
-            float temp;
 
             {
                 //Perform Bounding box transform
@@ -346,12 +345,10 @@ namespace PhantasmLib
                     //Now run over these and make the global bounding box
 
 
-                    temp = Single.MaxValue;
                     {
                         {
                             {
-                                //temp is the min extrema
-                                float minX = temp, minY = temp, minZ = temp, maxX = Single.MinValue, maxY = Single.MinValue, maxZ = Single.MinValue;
+                                float minX = Single.MaxValue, minY = Single.MaxValue, minZ = Single.MaxValue, maxX = Single.MinValue, maxY = Single.MinValue, maxZ = Single.MinValue;
                                 {
                                     //For all mesh corners, find the max and min
                                     for (int m = 0; m < meshBB.Length; m++)
@@ -432,7 +429,7 @@ namespace PhantasmLib
             // The box starts inverted, so the first vertex sets both extremes. A part with no
             // vertices would leave min above max.
             Vector3 min = new Vector3(Single.MaxValue, Single.MaxValue, Single.MaxValue);
-            int positionOffset, size, arrayLength;
+            int stride, size, arrayLength;
             Byte[] buffer;
             int i;
             float x, y, z;
@@ -443,15 +440,15 @@ namespace PhantasmLib
                     // The vertex stride is used as the step, and x, y and z are read as three
                     // floats at the start of each vertex. This assumes the position element sits
                     // at offset 0.
-                    positionOffset = meshPart.VertexStride;
+                    stride = meshPart.VertexStride;
                     size = meshPart.NumVertices;
                     VertexDeclaration declaration = meshPart.VertexDeclaration;
 
                     //Get the vertex buffer
-                    buffer = new Byte[positionOffset * size];
+                    buffer = new Byte[stride * size];
                     // The read starts at this part's first vertex in the mesh's vertex buffer and
                     // takes stride × NumVertices bytes.
-                    mesh.VertexBuffer.GetData(meshPart.StreamOffset + meshPart.BaseVertex * positionOffset, buffer, 0, buffer.Length, 1);
+                    mesh.VertexBuffer.GetData(meshPart.StreamOffset + meshPart.BaseVertex * stride, buffer, 0, buffer.Length, 1);
 
                     //Length of the vertex data
                     arrayLength = buffer.Length;
@@ -482,15 +479,14 @@ namespace PhantasmLib
                         if (z > max.Z)
                             max.Z = z;
 
-                        //Update by incremeting i by positionOffset
-                        i += positionOffset;
+                        //Update by incremeting i by stride
+                        i += stride;
 
                     }
                 }
 
                 //Make the bounding box and return!
-                BoundingBox newBB = new BoundingBox(min, max);
-                return newBB;
+                return new BoundingBox(min, max);
         }
 
 
@@ -812,7 +808,7 @@ namespace PhantasmLib
                     uRotationvalues.X = MathHelper.ToRadians(uRotationvalues.X);
                     uRotationvalues.Y = MathHelper.ToRadians(uRotationvalues.Y);
                     uRotationvalues.Z = MathHelper.ToRadians(uRotationvalues.Z);
-                    Matrix rotation = Matrix.CreateRotationX((float)uRotationvalues.X) * Matrix.CreateRotationY((float)uRotationvalues.Y) * Matrix.CreateRotationZ((float)uRotationvalues.Z); //A rotation matrix is never constant    
+                    Matrix rotation = Matrix.CreateRotationX(uRotationvalues.X) * Matrix.CreateRotationY(uRotationvalues.Y) * Matrix.CreateRotationZ(uRotationvalues.Z); //A rotation matrix is never constant    
 
                     //produce final transform
                     Asset_Handler.LevelModels[AHModelModelArrayRef].Bones[x].Transform = rotation * (Matrix.CreateTranslation(TranslationValues[x])) * RB_Animations.getInitialBoneTransform(x);
