@@ -263,7 +263,7 @@ namespace PhantasmLib
             #endregion
 
             string stringscriptName;
-            string[] controllerNames = null, reductionNames = null;
+            string[] animationFilePaths = null, animationNames = null;
             // Example: ".\Content\Level\Models" gives ".\Content\Level" and then
             // ".\Content\LevelRBA". Every file in that folder is paired by index with its name
             // stripped of folder, backslashes and ".txt".
@@ -271,13 +271,13 @@ namespace PhantasmLib
             aniFolder += "RBA";
             if (Directory.Exists(aniFolder))
             {
-                controllerNames = Directory.GetFiles(aniFolder);
-                reductionNames = Directory.GetFiles(aniFolder).Select(p => p.Replace("/", "\\")).ToArray();
-                for (int i = 0; i < reductionNames.Length; i++)
+                animationFilePaths = Directory.GetFiles(aniFolder);
+                animationNames = Directory.GetFiles(aniFolder).Select(p => p.Replace("/", "\\")).ToArray();
+                for (int i = 0; i < animationNames.Length; i++)
                 {
-                    reductionNames[i] = reductionNames[i].Replace(aniFolder, "");
-                    reductionNames[i] = reductionNames[i].Replace("\\", "");
-                    reductionNames[i] = reductionNames[i].Replace(".txt", "");
+                    animationNames[i] = animationNames[i].Replace(aniFolder, "");
+                    animationNames[i] = animationNames[i].Replace("\\", "");
+                    animationNames[i] = animationNames[i].Replace(".txt", "");
                 }
             }
             string txtModelFolder = ModelDir + @"\Model Scripts";
@@ -309,22 +309,22 @@ namespace PhantasmLib
                 }
                 #endregion
                 // Here true means no animation file was found, so the path is cleared below.
-                bool found = true;
+                bool noAnimationFile = true;
 
-                if (reductionNames != null)
+                if (animationNames != null)
                 {
-                    for (int j1 = 0; j1 < reductionNames.Length; j1++)
+                    for (int j1 = 0; j1 < animationNames.Length; j1++)
                     {
-                        if (reductionNames[j1] == stringscriptName)
+                        if (animationNames[j1] == stringscriptName)
                         {
 
-                            ModelPackets[i].animationFilePath = controllerNames[j1];
-                            found = false;
+                            ModelPackets[i].animationFilePath = animationFilePaths[j1];
+                            noAnimationFile = false;
                             break;
                         }
                     }
                 }
-                if (found)
+                if (noAnimationFile)
                 {
                     ModelPackets[i].animationFilePath = null;
                 }
@@ -766,11 +766,8 @@ namespace PhantasmLib
                     if (type == "ranged")
                     {
                         props[i].AttackType = true;
-                        string foobar;
-                        foobar = reader.ReadLine();//quick atack projectile name
-                        string quickproj = foobar;
-                        foobar = reader.ReadLine();//Heavy attack projectile name
-                        string heavyproj = foobar;
+                        string quickproj = reader.ReadLine();//quick atack projectile name
+                        string heavyproj = reader.ReadLine();//Heavy attack projectile name
 
 
                         for (int index = 0; index < numProjectiles; index++)
@@ -800,12 +797,9 @@ namespace PhantasmLib
 
 
 
-                    string foo;
-                    foo = reader.ReadLine();
-                    string quickparticle = foo;
+                    string quickparticle = reader.ReadLine();
 
-                    foo = reader.ReadLine();
-                    string heavyparticle = foo;
+                    string heavyparticle = reader.ReadLine();
 
                     props[i].QUICKParticleAHIndex = -1;
                     for (int index = 0; index < numParticles; index++)
@@ -875,11 +869,8 @@ namespace PhantasmLib
                     if (type == "ranged")
                     {
                         skinProps[i].AttackType = true;
-                        string foobar;
-                        foobar = reader.ReadLine();//quick atack projectile name
-                        string quickproj = foobar;
-                        foobar = reader.ReadLine();//Heavy attack projectile name
-                        string heavyproj = foobar;
+                        string quickproj = reader.ReadLine();//quick atack projectile name
+                        string heavyproj = reader.ReadLine();//Heavy attack projectile name
 
 
                         for (int index = 0; index < numProjectiles; index++)
@@ -905,12 +896,9 @@ namespace PhantasmLib
                         skinProps[i].AttackType = false;
                     }
 
-                    string foo;
-                    foo = reader.ReadLine();
-                    string quickparticle = foo;
+                    string quickparticle = reader.ReadLine();
 
-                    foo = reader.ReadLine();
-                    string heavyparticle = foo;
+                    string heavyparticle = reader.ReadLine();
 
                     skinProps[i].QUICKParticleAHIndex = -1;
                     for (int index = 0; index < numParticles; index++)
@@ -974,11 +962,11 @@ namespace PhantasmLib
                         traps[i].HitPoints = float.Parse(reader.ReadLine());
                         traps[i].damageRadius = float.Parse(reader.ReadLine());
 
-                        string foobrik = reader.ReadLine();
+                        string particleName = reader.ReadLine();
                         bool found = false;
                         for (int i1 = 0; i1 < numParticles; i1++)
                         {
-                            if (ParticleSettings[i1].Name == foobrik)
+                            if (ParticleSettings[i1].Name == particleName)
                             {
                                 traps[i].idleParticle = i1;
                                 found = true;
@@ -990,11 +978,11 @@ namespace PhantasmLib
                             traps[i].idleParticle = -1;
                         }//#INDEXSTANDARDS PARTICLE
 
-                        foobrik = reader.ReadLine();
+                        particleName = reader.ReadLine();
                         found = false;
                         for (int i1 = 0; i1 < numParticles; i1++)
                         {
-                            if (ParticleSettings[i1].Name == foobrik)
+                            if (ParticleSettings[i1].Name == particleName)
                             {
                                 traps[i].collisionParticle = i1;
                                 found = true;
@@ -1015,11 +1003,11 @@ namespace PhantasmLib
                         traps[i].damageRadius = float.Parse(reader.ReadLine());
                         traps[i].removeDelayTime = float.Parse(reader.ReadLine());
 
-                        string foobrik = reader.ReadLine();
+                        string particleName = reader.ReadLine();
                         bool found = false;
                         for (int i1 = 0; i1 < numParticles; i1++)
                         {
-                            if (ParticleSettings[i1].Name == foobrik)
+                            if (ParticleSettings[i1].Name == particleName)
                             {
                                 traps[i].idleParticle = i1;
                                 found = true;
@@ -1031,11 +1019,11 @@ namespace PhantasmLib
                             traps[i].idleParticle = -1;
                         }//#INDEXSTANDARDS PARTICLE
 
-                        foobrik = reader.ReadLine();
+                        particleName = reader.ReadLine();
                          found = false;
                         for (int i1 = 0; i1 < numParticles; i1++)
                         {
-                            if (ParticleSettings[i1].Name == foobrik)
+                            if (ParticleSettings[i1].Name == particleName)
                             {
                                 traps[i].collisionParticle = i1;
                                 found = true;
@@ -1054,11 +1042,11 @@ namespace PhantasmLib
                         traps[i].HitPoints = float.Parse(reader.ReadLine());
                         traps[i].removeDelayTime = float.Parse(reader.ReadLine());
 
-                        string foobrik = reader.ReadLine();
+                        string particleName = reader.ReadLine();
                         bool found = false;
                         for (int i1 = 0; i1 < numParticles; i1++)
                         {
-                            if (ParticleSettings[i1].Name == foobrik)
+                            if (ParticleSettings[i1].Name == particleName)
                             {
                                 traps[i].idleParticle = i1;
                                 found = true;
@@ -1070,11 +1058,11 @@ namespace PhantasmLib
                             traps[i].idleParticle = -1;
                         }//#INDEXSTANDARDS PARTICLE
 
-                        foobrik = reader.ReadLine();
+                        particleName = reader.ReadLine();
                          found = false;
                         for (int i1 = 0; i1 < numParticles; i1++)
                         {
-                            if (ParticleSettings[i1].Name == foobrik)
+                            if (ParticleSettings[i1].Name == particleName)
                             {
                                 traps[i].collisionParticle = i1;
                                 found = true;
@@ -1093,11 +1081,11 @@ namespace PhantasmLib
                         traps[i].damageRadius = float.Parse(reader.ReadLine());
                         traps[i].removeDelayTime = float.Parse(reader.ReadLine());
 
-                        string foobrik = reader.ReadLine();
+                        string particleName = reader.ReadLine();
                         bool found = false;
                         for (int i1 = 0; i1 < numParticles; i1++)
                         {
-                            if (ParticleSettings[i1].Name == foobrik)
+                            if (ParticleSettings[i1].Name == particleName)
                             {
                                 traps[i].idleParticle = i1;
                                 found = true;
@@ -1109,11 +1097,11 @@ namespace PhantasmLib
                             traps[i].idleParticle = -1;
                         }//#INDEXSTANDARDS PARTICLE
 
-                        foobrik = reader.ReadLine();
+                        particleName = reader.ReadLine();
                          found = false;
                         for (int i1 = 0; i1 < numParticles; i1++)
                         {
-                            if (ParticleSettings[i1].Name == foobrik)
+                            if (ParticleSettings[i1].Name == particleName)
                             {
                                 traps[i].collisionParticle = i1;
                                 found = true;
@@ -1143,8 +1131,7 @@ namespace PhantasmLib
                         }
                     }                  
 
-                    string foo = reader.ReadLine();
-                    traps[i].ActivateCueName = foo;
+                    traps[i].ActivateCueName = reader.ReadLine();
                     reader.Close();
                     // getTextureFromFilePath cuts the last four characters, so the ".dds" and
                     // ".png" extensions here are removed the same way as ".xnb". The asset is
@@ -1292,38 +1279,38 @@ namespace PhantasmLib
 
                     projectiles[i].gravity = convertString(reader);
 
-                    string foo = reader.ReadLine();
-                    int foobar = -1;
+                    string particleName = reader.ReadLine();
+                    int particleIndex = -1;
                     for (int j = 0; j < numParticles; j++)
                     {
-                        if (ParticleSettings[j].Name == foo)
+                        if (ParticleSettings[j].Name == particleName)
                         {
-                            foobar = j;
+                            particleIndex = j;
                             break;
                         }
                     }
                     // A missing idle particle name falls back to index 0, not -1. If there are no
                     // particle scripts at all, 0 is still stored and points into an empty array.
-                    if (foobar != -1)
-                        projectiles[i].idlePartileArrayIndex = foobar;
+                    if (particleIndex != -1)
+                        projectiles[i].idlePartileArrayIndex = particleIndex;
                     else
                         projectiles[i].idlePartileArrayIndex = 0;
 
 
-                    foo = reader.ReadLine();
-                    foobar = -1;
+                    particleName = reader.ReadLine();
+                    particleIndex = -1;
                     for (int j = 0; j < numParticles; j++)
                     {
-                        if (ParticleSettings[j].Name == foo)
+                        if (ParticleSettings[j].Name == particleName)
                         {
-                            foobar = j;
+                            particleIndex = j;
                             break;
                         }
                     }
                     // A missing collision particle also falls back to index 0, the same as the
                     // idle particle.
-                    if (foobar != -1)
-                        projectiles[i].collisionParticleAHIndex = foobar;
+                    if (particleIndex != -1)
+                        projectiles[i].collisionParticleAHIndex = particleIndex;
                     else
                         projectiles[i].collisionParticleAHIndex = 0;
 
@@ -1395,14 +1382,14 @@ namespace PhantasmLib
         /// </summary>
         static float convertString(StreamReader reader)
         {
-            string foo = reader.ReadLine();
-            int i = foo.IndexOf(":", 0);
+            string line = reader.ReadLine();
+            int i = line.IndexOf(":", 0);
             if (i != -1)
             {
-                foo = foo.Remove(0, i + 1);
+                line = line.Remove(0, i + 1);
             }
 
-            return Single.Parse(foo);
+            return Single.Parse(line);
         }
 
         /// <summary>
@@ -1411,14 +1398,14 @@ namespace PhantasmLib
         /// </summary>
         static bool convertString2Bool(StreamReader reader)
         {
-            string foo = reader.ReadLine();
-            int i = foo.IndexOf(":", 0);
+            string line = reader.ReadLine();
+            int i = line.IndexOf(":", 0);
             if (i != -1)
             {
-                foo = foo.Remove(0, i + 1);
+                line = line.Remove(0, i + 1);
             }
 
-            return Boolean.Parse(foo);
+            return Boolean.Parse(line);
         }
 
         /// <summary>
