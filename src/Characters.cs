@@ -161,14 +161,12 @@ namespace PhantasmLib
                 float X = float.Parse(Reader.ReadLine());
                 float Y = float.Parse(Reader.ReadLine());
                 float Z = float.Parse(Reader.ReadLine());
-                Vector3 vector = new Vector3(X, Y, Z);
-                BoxMin[index] = vector;
+                BoxMin[index] = new Vector3(X, Y, Z);
 
                 X = float.Parse(Reader.ReadLine());
                 Y = float.Parse(Reader.ReadLine());
                 Z = float.Parse(Reader.ReadLine());
-                vector = new Vector3(X, Y, Z);
-                BoxMax[index] = vector;
+                BoxMax[index] = new Vector3(X, Y, Z);
 
                 BoxArray[index] = new BoundingBox(BoxMin[index], BoxMax[index]);
 
@@ -176,8 +174,7 @@ namespace PhantasmLib
                 X = float.Parse(Reader.ReadLine());
                 Y = float.Parse(Reader.ReadLine());
                 Z = float.Parse(Reader.ReadLine());
-                vector = new Vector3(X, Y, Z);
-                boundBoxColors[index] = vector;
+                boundBoxColors[index] = new Vector3(X, Y, Z);
             }
 
             Reader.Close();
@@ -187,7 +184,7 @@ namespace PhantasmLib
             BoundBox = new CustomBoundingBox(DEVICE, BoxArray, boundBoxColors);
         }
 
-        public void startAnimation(string AnimationName1)
+        public void startAnimation(string AnimationName)
         {
             elapsedTime = TimeSpan.Zero;
             // The order matters here. unloadSounds runs while currentAnimationIndex still points
@@ -197,21 +194,21 @@ namespace PhantasmLib
 
             // If the clip is missing, this falls back to "idle", and if that is missing too, to
             // the first listed animation. The character always ends up with some clip playing.
-            int AnimExsists = checkIFAnimationExsists(AnimationName1);
+            int AnimExsists = checkIFAnimationExsists(AnimationName);
             if (AnimExsists != -1)
             {
-                currentClip = Character_Handler.Characters[CHIndex].skinningData.AnimationClips[AnimationName1];
+                currentClip = Character_Handler.Characters[CHIndex].skinningData.AnimationClips[AnimationName];
                 AnimPlayer.StartClip(currentClip);
                 currentAnimationIndex = AnimExsists;
             }
             else
             {
-                AnimationName1 = "idle";
-                AnimExsists = checkIFAnimationExsists(AnimationName1);
+                AnimationName = "idle";
+                AnimExsists = checkIFAnimationExsists(AnimationName);
 
                 if (AnimExsists != -1)
                 {
-                    currentClip = Character_Handler.Characters[CHIndex].skinningData.AnimationClips[AnimationName1];
+                    currentClip = Character_Handler.Characters[CHIndex].skinningData.AnimationClips[AnimationName];
                    currentAnimationIndex = AnimExsists;
                 }
                 else
@@ -908,11 +905,10 @@ namespace PhantasmLib
         public void lookAT(Vector3 target)
         {
             //calculate the new yRot to turn the enemy to face the player
-            float newYRot = Asset_Handler.TurnToFace(
+            this.YRot = Asset_Handler.TurnToFace(
                 new Vector2(this.translate.X, this.translate.Z),
                 new Vector2(target.X, target.Z),
                 this.YRot, 0.9f);
-            this.YRot = newYRot;
 
             // Angle 0 faces +X. The result is a unit vector in the XZ plane, so the Right and Up
             // derived from it are well defined.
@@ -1029,27 +1025,27 @@ namespace PhantasmLib
 
             for (int index = 0; index < Character_Handler.Characters[CHIndex].numAnimations; index++)
             {
-                int tempNumParticles = Character_Handler.Characters[CHIndex].attachedItems[index].numParticles;
+                int tempNumItems = Character_Handler.Characters[CHIndex].attachedItems[index].numParticles;
                 Writer1.WriteLine(Character_Handler.Characters[CHIndex].attachedItems[index].numParticles);
-                for (int count = 0; count < tempNumParticles; count++)
+                for (int count = 0; count < tempNumItems; count++)
                 {
                     Writer1.WriteLine(Character_Handler.Characters[CHIndex].attachedItems[index].particleName[count]);
                     Writer1.WriteLine(Character_Handler.Characters[CHIndex].attachedItems[index].ParticleBoneIndex[count]);
                     Writer1.WriteLine(Character_Handler.Characters[CHIndex].attachedItems[index].ParticleStartEmissionFrame[count]);
                 }
 
-                tempNumParticles = Character_Handler.Characters[CHIndex].attachedItems[index].numProjectiles;
+                tempNumItems = Character_Handler.Characters[CHIndex].attachedItems[index].numProjectiles;
                 Writer1.WriteLine(Character_Handler.Characters[CHIndex].attachedItems[index].numProjectiles);
-                for (int count = 0; count < tempNumParticles; count++)
+                for (int count = 0; count < tempNumItems; count++)
                 {
                     Writer1.WriteLine(Character_Handler.Characters[CHIndex].attachedItems[index].ProjectileName[count]);
                     Writer1.WriteLine(Character_Handler.Characters[CHIndex].attachedItems[index].ProjectileBoneIndex[count]);
                     Writer1.WriteLine(Character_Handler.Characters[CHIndex].attachedItems[index].ProjectileStartEmissionFrame[count]);
                 }
 
-                tempNumParticles = Character_Handler.Characters[CHIndex].attachedItems[index].numSounds;
-                Writer1.WriteLine(tempNumParticles);
-                for (int count = 0; count < tempNumParticles; count++)
+                tempNumItems = Character_Handler.Characters[CHIndex].attachedItems[index].numSounds;
+                Writer1.WriteLine(tempNumItems);
+                for (int count = 0; count < tempNumItems; count++)
                 {
                     Writer1.WriteLine(Character_Handler.Characters[CHIndex].attachedItems[index].soundNames[count]);
                     Writer1.WriteLine(Character_Handler.Characters[CHIndex].attachedItems[index].soundStartFrame[count]);
@@ -1146,7 +1142,7 @@ namespace PhantasmLib
 
             if (makeBoxesFlag)
             {
-                Matrix[] tempSkinTansformations1 = AnimPlayer.GetWorldTransforms();
+                Matrix[] worldTransforms = AnimPlayer.GetWorldTransforms();
 
                 #region BoxUpdate
 
@@ -1154,7 +1150,7 @@ namespace PhantasmLib
                 {
                     // The boxes are refreshed here only when boxes are enabled. Collision against
                     // globalBB uses whatever the last draw left.
-                    BoundBox.Update(boundIndex, tempSkinTansformations1[boxBoneID[boundIndex]]);
+                    BoundBox.Update(boundIndex, worldTransforms[boxBoneID[boundIndex]]);
                 }
 
                 #endregion
@@ -1198,13 +1194,13 @@ namespace PhantasmLib
         {
 
             Matrix[] skinTransforms = AnimPlayer.GetSkinTransforms();
-            Matrix[] tempSkinTansformations = AnimPlayer.GetWorldTransforms();
+            Matrix[] worldTransforms = AnimPlayer.GetWorldTransforms();
             int boundIndex;
 
             //first update box
             for (boundIndex = 0; boundIndex < numBoxes; boundIndex++)
             {
-                BoundBox.Update(boundIndex, tempSkinTansformations[boxBoneID[boundIndex]]);
+                BoundBox.Update(boundIndex, worldTransforms[boxBoneID[boundIndex]]);
             }
             
             // view must already hold this frame's value, set by one of the update methods, or the
@@ -1598,15 +1594,15 @@ namespace PhantasmLib
         {
             string[] tempStringArray = Asset_Handler.projectileFileNames;
 
-            int numProActorojectiles = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numProjectiles;
-            if (numProActorojectiles == 0)
+            int numProjectiles = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numProjectiles;
+            if (numProjectiles == 0)
             {
                 projectiles = null;
             }
             else
             {
-                projectiles = new Projectiles[numProActorojectiles];
-                for (int index = 0; index < numProActorojectiles; index++)
+                projectiles = new Projectiles[numProjectiles];
+                for (int index = 0; index < numProjectiles; index++)
                 {
                     String tempNAme = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileName[index];
                     int respectiveProjectileIndex = -1;
@@ -1646,16 +1642,16 @@ namespace PhantasmLib
         {
             int numProjectilres = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numProjectiles;
             string[] The_Names = new string[numProjectilres];
-            int[] todayWeDoABoneID = new int[numProjectilres];
+            int[] boneIndexes = new int[numProjectilres];
             float[] emssionFrame = new float[numProjectilres];
-            bool[] projectileflskp = new bool[numProjectilres];
+            bool[] addedFlags = new bool[numProjectilres];
 
             for (int index = 0; index < numProjectilres; index++)
             {
                 The_Names[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileName[index];
-                todayWeDoABoneID[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileBoneIndex[index];
+                boneIndexes[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileBoneIndex[index];
                 emssionFrame[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileStartEmissionFrame[index];
-                projectileflskp[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].projectileAddedFlag[index];
+                addedFlags[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].projectileAddedFlag[index];
             }
 
             Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numProjectiles++;
@@ -1669,9 +1665,9 @@ namespace PhantasmLib
             for (int index = 0; index < numProjectilres - 1; index++)
             {
                 Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileName[index] = The_Names[index];
-                Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileBoneIndex[index] = todayWeDoABoneID[index];
+                Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileBoneIndex[index] = boneIndexes[index];
                 Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileStartEmissionFrame[index] = emssionFrame[index];
-                Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].projectileAddedFlag[index] = projectileflskp[index];
+                Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].projectileAddedFlag[index] = addedFlags[index];
             }
 
             Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileBoneIndex[numProjectilres - 1] = boneID;
@@ -1693,17 +1689,17 @@ namespace PhantasmLib
             {
 
                 String[] The_Names = new String[tempnumProjectilres];
-                int[] todayWeDoABoneID = new int[tempnumProjectilres];
+                int[] boneIndexes = new int[tempnumProjectilres];
                 float[] emssionFrame = new float[tempnumProjectilres];
-                bool[] projectileflskp = new bool[tempnumProjectilres];
+                bool[] addedFlags = new bool[tempnumProjectilres];
 
 
                 for (int index = 0; index < Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numProjectiles; index++)
                 {
                     The_Names[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileName[index];
-                    todayWeDoABoneID[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileBoneIndex[index];
+                    boneIndexes[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileBoneIndex[index];
                     emssionFrame[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileStartEmissionFrame[index];
-                    projectileflskp[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].projectileAddedFlag[index];
+                    addedFlags[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].projectileAddedFlag[index];
                 }
 
                 Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numProjectiles--;
@@ -1719,9 +1715,9 @@ namespace PhantasmLib
                     if (index != ArrayIndex)
                     {
                         Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileName[Counting] = The_Names[index];
-                        Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileBoneIndex[Counting] = todayWeDoABoneID[index];
+                        Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileBoneIndex[Counting] = boneIndexes[index];
                         Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ProjectileStartEmissionFrame[Counting] = emssionFrame[index];
-                        Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].projectileAddedFlag[Counting] = projectileflskp[index];
+                        Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].projectileAddedFlag[Counting] = addedFlags[index];
                         Counting++;
                     }
                 }
@@ -1898,9 +1894,7 @@ namespace PhantasmLib
         public Vector3 getVelocity()
         {
             // The direction follows Forward, while move() goes against it. The two signs differ.
-            Vector3 returnedVelocity = playerWorld.Forward * Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].MovementSpeed;
-
-            return returnedVelocity;
+            return playerWorld.Forward * Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].MovementSpeed;
         }
 
         public int getNumberAttachedSounds()
