@@ -101,8 +101,7 @@ namespace PhantasmLib
             // This counter is never reset, even by Reinit, so every robot created in this session
             // gets a distinct number.
             ++totalRobotsAdded;
-            Robot r1 = new Robot(robotID, spawnPoint, name, lookAt, totalRobotsAdded);
-            EnemyRobots.Add(r1);
+            EnemyRobots.Add(new Robot(robotID, spawnPoint, name, lookAt, totalRobotsAdded));
             // numRobots mirrors EnemyRobots.Count and bounds every loop, so it must be refreshed
             // after each add or remove.
             numRobots = EnemyRobots.Count;
@@ -129,13 +128,12 @@ namespace PhantasmLib
                 name = Names[index];
             }
 
-            // The initial facing is spread uniformly over the range -180 to 180.
-            float rot = GetRandomFloat(-180, 180); // random initial rotation
+            // The initial hue is spread uniformly over the range -180 to 180.
+            float hue = GetRandomFloat(-180, 180); // random initial hue
           
             // Like the robot counter, this keeps growing across Reinit calls.
             ++totalCharactersAdded;
-            Characters c1 = new Characters(CharID, spawnPoint, name, rot, lookAt, totalCharactersAdded);
-            EnemyCharacters.Add(c1);
+            EnemyCharacters.Add(new Characters(CharID, spawnPoint, name, hue, lookAt, totalCharactersAdded));
             numCharacters = EnemyCharacters.Count;
         }
      
@@ -530,10 +528,10 @@ namespace PhantasmLib
                 if (EnemyRobots[i].getViewFrustumContainment() && EnemyRobots[i].AIStatus != "death")
                 {
                     pos = EnemyRobots[i].getPosition();
-                    float temp = Vector3.Distance(pos, Player.translate);
-                    if (temp < dist)
+                    float distToPlayer = Vector3.Distance(pos, Player.translate);
+                    if (distToPlayer < dist)
                     {
-                        dist = temp;
+                        dist = distToPlayer;
                         ret = pos;
                     }
                 }
@@ -543,10 +541,10 @@ namespace PhantasmLib
                 if (EnemyCharacters[i].getViewFrustumContainment() && EnemyCharacters[i].AIStatus != "death")
                 {
                     pos = EnemyCharacters[i].getPosition();
-                    float temp = Vector3.Distance(pos, Player.translate);
-                    if (temp < dist)
+                    float distToPlayer = Vector3.Distance(pos, Player.translate);
+                    if (distToPlayer < dist)
                     {
-                        dist = temp;
+                        dist = distToPlayer;
                         ret = pos;
                     }
                 }
@@ -682,9 +680,7 @@ namespace PhantasmLib
         {
             // This maps NextDouble's range of 0 up to but not including 1 onto min up to max. For
             // example, 0.5 with the range -180 to 180 gives 0.
-            float val = ((float)rand1.NextDouble() * (max - min) + min);
-
-            return val;
+            return (float)rand1.NextDouble() * (max - min) + min;
         }
 
         public static int GetRandomInt(int min, int max) // generates random number that is an int
