@@ -121,13 +121,13 @@ namespace PhantasmLib
             String pathscript = Asset_Handler.SkinnedModelsRootFolder + "Model Scripts\\" + ScriptPath + ".txt";
           
             //OPEN CHARACTER INFO FILE
-            StreamReader reader2 = File.OpenText(pathscript);
+            StreamReader reader = File.OpenText(pathscript);
 
             //Store our character ID from the first line of the file in ID temp variable.
-            returnCharacter.ID = int.Parse(reader2.ReadLine());
+            returnCharacter.ID = int.Parse(reader.ReadLine());
 
             //Store our character model name into string modelName variable.
-            string modelName = reader2.ReadLine();
+            string modelName = reader.ReadLine();
 
             //Crazy string stuff below. Basically its applying a path that has been 
             //derived from the path of the character script
@@ -158,7 +158,7 @@ namespace PhantasmLib
 
 
             //Store the path of the model's diffuse texture in string rt
-            string rt = reader2.ReadLine();
+            string rt = reader.ReadLine();
 
             //Apply the path we previously used and load the diffuse texture
             rt = Asset_Handler.SkinnedModelsRootFolder + "Textures\\" + rt + "_d.dds";
@@ -183,13 +183,13 @@ namespace PhantasmLib
 
            
             //Store the ID of the bone this character will be attached to. Minus-one if not attached.
-            returnCharacter.boneID = int.Parse(reader2.ReadLine());
+            returnCharacter.boneID = int.Parse(reader.ReadLine());
 
             //Store the associated floating point height value of this character and its vertical offset from the ground
-            returnCharacter.Y_offset = float.Parse(reader2.ReadLine());//The height
+            returnCharacter.Y_offset = float.Parse(reader.ReadLine());//The height
 
             //Store the character's health
-            returnCharacter.health = int.Parse(reader2.ReadLine());//The maximum health
+            returnCharacter.health = int.Parse(reader.ReadLine());//The maximum health
 
             //Store the number of aniamtions this character has
             returnCharacter.numAnimations = returnCharacter.skinningData.AnimationClips.Count;
@@ -209,16 +209,16 @@ namespace PhantasmLib
             }
             // The AI and HUD lines may carry a "label:" prefix, which TextParser strips; the
             // earlier lines must be bare values.
-            returnCharacter.AIIntervalLower = TextParser.getFloatFromString(reader2.ReadLine());
-            returnCharacter.AIIntervalUpper = TextParser.getFloatFromString(reader2.ReadLine());
+            returnCharacter.AIIntervalLower = TextParser.getFloatFromString(reader.ReadLine());
+            returnCharacter.AIIntervalUpper = TextParser.getFloatFromString(reader.ReadLine());
 
-            returnCharacter.HealthhudBG = TextParser.getStringFromString(reader2.ReadLine());
-            returnCharacter.HealthhudFG = TextParser.getStringFromString(reader2.ReadLine());
+            returnCharacter.HealthhudBG = TextParser.getStringFromString(reader.ReadLine());
+            returnCharacter.HealthhudFG = TextParser.getStringFromString(reader.ReadLine());
 
 
             // Close and then Dispose on the same reader is a redundant call that does no harm.
-            reader2.Close();
-            reader2.Dispose();
+            reader.Close();
+            reader.Dispose();
 
             //Now, make a character behaviour structure (as an array for each animation) that stores all the attached parameters & functions that occur
             //within each of this character's animations
