@@ -1464,13 +1464,13 @@ namespace PhantasmLib
         public void attachParticle(String particleName, int boneID)
         {
             String[] tempParName = new string[Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numParticles];
-            int[] tempBoneName = new int[Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numParticles];
+            int[] tempBoneIndex = new int[Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numParticles];
             float[] Paritcle_StartFrame = new float[Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numParticles];
 
             for (int index = 0; index < Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numParticles; index++)
             {
                 tempParName[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].particleName[index];
-                tempBoneName[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleBoneIndex[index];
+                tempBoneIndex[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleBoneIndex[index];
                 Paritcle_StartFrame[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleStartEmissionFrame[index];
             }
 
@@ -1483,7 +1483,7 @@ namespace PhantasmLib
             for (int index = 0; index < Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numParticles - 1; index++)
             {
                 Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].particleName[index] = tempParName[index];
-                Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleBoneIndex[index] = tempBoneName[index];
+                Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleBoneIndex[index] = tempBoneIndex[index];
                 Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleStartEmissionFrame[index] = Paritcle_StartFrame[index];
             }
 
@@ -1516,13 +1516,13 @@ namespace PhantasmLib
             {
 
                 String[] tempParName = new string[tempnumParticles];
-                int[] tempBoneName = new int[tempnumParticles];
+                int[] tempBoneIndex = new int[tempnumParticles];
                 float[] Paritcle_StartFrame = new float[tempnumParticles];
 
                 for (int index = 0; index < Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].numParticles; index++)
                 {
                     tempParName[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].particleName[index];
-                    tempBoneName[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleBoneIndex[index];
+                    tempBoneIndex[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleBoneIndex[index];
                     Paritcle_StartFrame[index] = Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleStartEmissionFrame[index];
                 }
 
@@ -1538,7 +1538,7 @@ namespace PhantasmLib
                     if (index != ArrayIndex)
                     {
                         Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].particleName[Counting] = tempParName[index];
-                        Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleBoneIndex[Counting] = tempBoneName[index];
+                        Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleBoneIndex[Counting] = tempBoneIndex[index];
                         Character_Handler.Characters[CHIndex].attachedItems[currentAnimationIndex].ParticleStartEmissionFrame[Counting] = Paritcle_StartFrame[index];
                         Counting++;
                     }
