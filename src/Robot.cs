@@ -71,7 +71,7 @@ namespace PhantasmLib
 
         private int CurrentAnimation;
 
-        Random rand1 = new Random();
+        Random rand = new Random();
 
         private bool DoMeleeCollision = true;
 
@@ -218,8 +218,7 @@ namespace PhantasmLib
                 }
             }
 
-            BoundingBox box = new BoundingBox(min, max);
-            return box;
+            return new BoundingBox(min, max);
         }
 
         //loads the projectile objects that are attached to the animation playing on the robot
@@ -606,8 +605,7 @@ namespace PhantasmLib
             }
 
             //Get random value from index array to get the index of next animation
-            int tempindex = GetRandomInt(0, possibleAnims.Count);
-            newAnimIndex = possibleAnims[tempindex];
+            newAnimIndex = possibleAnims[GetRandomInt(0, possibleAnims.Count)];
 
             // A new point on the end box is chosen on each AI tick, so robots heading to the exit
             // drift sideways over time.
@@ -647,10 +645,9 @@ namespace PhantasmLib
         public void lookAT(Vector3 target)
         {
             //gaurdian bot y rotation turns towards the target
-            float newBotRotY = Asset_Handler.TurnToFace(new Vector2(Position.X, Position.Z), new Vector2(target.X, target.Z), gaurdianBotRotY, 0.09f);
+            gaurdianBotRotY = Asset_Handler.TurnToFace(new Vector2(Position.X, Position.Z), new Vector2(target.X, target.Z), gaurdianBotRotY, 0.09f); //track bot rotation
             // The angle is kept between frames because TurnToFace turns at most 0.09 radians from
             // it each call.
-            gaurdianBotRotY = newBotRotY; //track bot rotation
 
             //Now the gaurdian bot rotation must be converted into the model coordinate
             //convert gaurdian bot's rotation value to model's
@@ -668,7 +665,7 @@ namespace PhantasmLib
         {
             // Converts the facing angle to the model's yaw; with an angle of 0 the forward vector
             // is (1, 0, 0) and a yaw of Pi/2 turns the model's +Z front onto that same vector.
-            Root_RotationY = (float)(MathHelper.PiOver2 - modelYRot);
+            Root_RotationY = MathHelper.PiOver2 - modelYRot;
         }
 
         //Set the forward direction of the robot
@@ -1168,12 +1165,12 @@ namespace PhantasmLib
         //Randmon int generator, and floatr generator between a min and max
         private int GetRandomInt(int min, int max)
         {
-            return rand1.Next(min, max);
+            return rand.Next(min, max);
         }
         private float GetRandomFloat(float min, float max)
         {
             // Maps [0, 1) onto [min, max): with min 2, max 5 and 0.5 drawn, the result is 3.5.
-            return (float)rand1.NextDouble() * (max - min) + min;
+            return (float)rand.NextDouble() * (max - min) + min;
         }
     }
 }
