@@ -781,11 +781,10 @@ namespace PhantasmLib
         {
             // Turns toward the target by at most 0.9 per call. The forward vector is then rebuilt
             // from the new angle so movement follows the turn.
-            var targetAngle = Asset_Handler.TurnToFace(new Vector2(translate.X, translate.Z), new Vector2(target.X, target.Z), playerYRot, 0.9f);
-            playerYRot = targetAngle;
+            playerYRot = Asset_Handler.TurnToFace(new Vector2(translate.X, translate.Z), new Vector2(target.X, target.Z), playerYRot, 0.9f);
 
-            Vector2 rottest = new Vector2((float)Math.Cos(playerYRot), (float)Math.Sin(playerYRot));
-            playerForwardVector = new Vector3(rottest.X, 0, rottest.Y);
+            Vector2 forwardDirection = new Vector2((float)Math.Cos(playerYRot), (float)Math.Sin(playerYRot));
+            playerForwardVector = new Vector3(forwardDirection.X, 0, forwardDirection.Y);
         }
     }
 }
