@@ -106,7 +106,7 @@ namespace PhantasmLib
             projectile = null;
 
             delay = Asset_Handler.props[weaponID].delay * 1000;
-            weaponElapsedTime = (float)0.0;
+            weaponElapsedTime = 0f;
             AddProjectile = true;
         }
 
@@ -123,12 +123,11 @@ namespace PhantasmLib
             AnimPlayer = new AnimationPlayer(skinningData);
             propTexture = Asset_Handler.getTextureFromFilePath(".\\Content\\Weapons\\Skinned Props\\Textures\\" + Asset_Handler.skinProps[index].propName + "_d.dds");
             LoadskinPropBoxes(index, ".\\Content\\Weapons\\Skinned Props\\Box Script\\" + Asset_Handler.skinProps[index].propName, DEVICE);
-            AnimationClip clip = skinningData.AnimationClips["idle"];
-            AnimPlayer.StartClip(clip);
+            AnimPlayer.StartClip(skinningData.AnimationClips["idle"]);
             particles = null;
 
             delay = Asset_Handler.skinProps[index].delay * 1000;
-            weaponElapsedTime = (float)0.0;
+            weaponElapsedTime = 0f;
             AddProjectile = true;
         }
 
@@ -147,7 +146,6 @@ namespace PhantasmLib
             Vector3[] norm = new Vector3[numBoxes];
             BoundingBox[] localBB = new BoundingBox[numBoxes];
 
-            Vector3 tempVec;
             float x, y, z;
 
             for (int i = 0; i < numBoxes; i++)
@@ -161,19 +159,17 @@ namespace PhantasmLib
                 x = float.Parse(reader.ReadLine());
                 y = float.Parse(reader.ReadLine());
                 z = float.Parse(reader.ReadLine());
-                tempVec = new Vector3(x, y, z);
 
-                BoxMin[i] = tempVec;
+                BoxMin[i] = new Vector3(x, y, z);
 
                 //Box Max
 
                 x = float.Parse(reader.ReadLine());
                 y = float.Parse(reader.ReadLine());
                 z = float.Parse(reader.ReadLine());
-                tempVec = new Vector3(x, y, z);
 
                 
-                BoxMax[i] = tempVec;
+                BoxMax[i] = new Vector3(x, y, z);
 
                 localBB[i] = new BoundingBox(BoxMin[i], BoxMax[i]);
 
@@ -182,9 +178,8 @@ namespace PhantasmLib
                 x = float.Parse(reader.ReadLine());
                 y = float.Parse(reader.ReadLine());
                 z = float.Parse(reader.ReadLine());
-                tempVec = new Vector3(x, y, z);
 
-                norm[i] = tempVec;
+                norm[i] = new Vector3(x, y, z);
             }
 
             BoundBox = new CustomBoundingBox(device, localBB, norm);
@@ -365,10 +360,7 @@ namespace PhantasmLib
                     else
                         clipName = "idle";
 
-                    AnimationClip clip = skinningData.AnimationClips[clipName];
-
-
-                    AnimPlayer.StartClip(clip);
+                    AnimPlayer.StartClip(skinningData.AnimationClips[clipName]);
 
                     particles = null;
                 }
@@ -403,8 +395,7 @@ namespace PhantasmLib
                     clipName = clipName.ToLower();
                     // Every skinned weapon model must carry "idle", "move", "death", "quick" and
                     // "heavy" clips.
-                    AnimationClip clip = skinningData.AnimationClips["quick"];
-                    AnimPlayer.StartClip(clip);
+                    AnimPlayer.StartClip(skinningData.AnimationClips["quick"]);
                     if (Asset_Handler.skinProps[index].QUICKParticleAHIndex != -1)
                     {
                         particles = new cParticle(Asset_Handler.skinProps[index].QUICKParticleAHIndex);
@@ -440,8 +431,7 @@ namespace PhantasmLib
                     clipName = clipName.Replace("sknwm_", "");
                     clipName = "heavy_" + clipName;
                     clipName = clipName.ToLower();
-                    AnimationClip clip = skinningData.AnimationClips["heavy"];
-                    AnimPlayer.StartClip(clip);
+                    AnimPlayer.StartClip(skinningData.AnimationClips["heavy"]);
                     if (Asset_Handler.skinProps[index].HEAVYParticleAHIndex != -1)
                     {
                         particles = new cParticle(Asset_Handler.skinProps[index].HEAVYParticleAHIndex);
@@ -483,8 +473,7 @@ namespace PhantasmLib
                     clipName = clipName.ToLower();
                     // A move attack reuses the quick clip and the quick particle and projectile
                     // indices.
-                    AnimationClip clip = skinningData.AnimationClips["quick"];
-                    AnimPlayer.StartClip(clip);
+                    AnimPlayer.StartClip(skinningData.AnimationClips["quick"]);
                     if (Asset_Handler.skinProps[index].QUICKParticleAHIndex != -1)
                     {
                         particles = new cParticle(Asset_Handler.skinProps[index].QUICKParticleAHIndex);
@@ -562,7 +551,7 @@ namespace PhantasmLib
         public void resetFireDelay()
         {
             if (particles != null) particles.Reset();
-            weaponElapsedTime = (float)0;
+            weaponElapsedTime = 0f;
             AddProjectile = true;
         }
 
@@ -786,7 +775,7 @@ namespace PhantasmLib
         {
             // The bar starts at a fixed screen position and each owned weapon moves it right by
             // the width of its icon.
-            Vector2 temp = new Vector2(25, 864);
+            Vector2 slotPosition = new Vector2(25, 864);
 
             //static weapons are first fiven the inventory slot then skinned weapons, both can be distinguished by the weaponType bool
 
@@ -796,13 +785,13 @@ namespace PhantasmLib
                 {
                     if (i == weaponID)
                     {
-                        SB.Draw(selectionUITexture, temp, Color.White);
+                        SB.Draw(selectionUITexture, slotPosition, Color.White);
                     }
-                    SB.Draw(Asset_Handler.props[i].propUITexture, temp, Color.White);
+                    SB.Draw(Asset_Handler.props[i].propUITexture, slotPosition, Color.White);
 
-                    SB.DrawString(SF, inventoryAmmo[i].ToString(), new Vector2(temp.X + 4, temp.Y + 4), Color.Salmon, 0, Vector2.Zero, 0.5f, SpriteEffects.None, 0.0f);
+                    SB.DrawString(SF, inventoryAmmo[i].ToString(), new Vector2(slotPosition.X + 4, slotPosition.Y + 4), Color.Salmon, 0, Vector2.Zero, 0.5f, SpriteEffects.None, 0.0f);
                     
-                    temp.X = temp.X + Asset_Handler.props[i].propUITexture.Width;
+                    slotPosition.X = slotPosition.X + Asset_Handler.props[i].propUITexture.Width;
                 }
             }
             for (int j = 0; j < Asset_Handler.numSkinProps; j++)
@@ -812,13 +801,13 @@ namespace PhantasmLib
                     // The selection frame is drawn before the icon, so it sits underneath it.
                     if (j == weaponID - Asset_Handler.NumProps)
                     {
-                        SB.Draw(selectionUITexture, temp, Color.White);
+                        SB.Draw(selectionUITexture, slotPosition, Color.White);
                     }
-                    SB.Draw(Asset_Handler.skinProps[j].propUITexture, temp, Color.White);
-                    SB.DrawString(SF, inventoryAmmo[j + Asset_Handler.NumProps].ToString(), new Vector2(temp.X + 4, temp.Y + 4), Color.Salmon, 0, Vector2.Zero, 0.5f, SpriteEffects.None, 0.0f);
+                    SB.Draw(Asset_Handler.skinProps[j].propUITexture, slotPosition, Color.White);
+                    SB.DrawString(SF, inventoryAmmo[j + Asset_Handler.NumProps].ToString(), new Vector2(slotPosition.X + 4, slotPosition.Y + 4), Color.Salmon, 0, Vector2.Zero, 0.5f, SpriteEffects.None, 0.0f);
                     
                     
-                    temp.X = temp.X + Asset_Handler.skinProps[j].propUITexture.Width;
+                    slotPosition.X = slotPosition.X + Asset_Handler.skinProps[j].propUITexture.Width;
                 }
             }
         }
