@@ -50,21 +50,21 @@ namespace PhantasmLib
             string texfilename = filestream.ReadLine();
             // Each texture is optional: "name_d", "name_dt" and "name_g" are loaded only if that
             // .xnb file exists, otherwise the field is null.
-            string texTemp = ".\\Content\\Robots\\Textures\\" + texfilename + "_d.xnb";
-            if (File.Exists(texTemp))
-            { newRobot.diffuseTexture = Asset_Handler.getTextureFromFilePath(texTemp); }
+            string texPath = ".\\Content\\Robots\\Textures\\" + texfilename + "_d.xnb";
+            if (File.Exists(texPath))
+            { newRobot.diffuseTexture = Asset_Handler.getTextureFromFilePath(texPath); }
             else
             { newRobot.diffuseTexture = null; }
 
-            texTemp = ".\\Content\\Robots\\Textures\\" + texfilename + "_dt.xnb";
-            if (File.Exists(texTemp))
-            { newRobot.diffScrollTexture = Asset_Handler.getTextureFromFilePath(texTemp); }
+            texPath = ".\\Content\\Robots\\Textures\\" + texfilename + "_dt.xnb";
+            if (File.Exists(texPath))
+            { newRobot.diffScrollTexture = Asset_Handler.getTextureFromFilePath(texPath); }
             else
             { newRobot.diffScrollTexture = null; }
 
-            texTemp = ".\\Content\\Robots\\Textures\\" + texfilename + "_g.xnb";
-            if (File.Exists(texTemp))
-            { newRobot.glowTexture = Asset_Handler.getTextureFromFilePath(texTemp); }
+            texPath = ".\\Content\\Robots\\Textures\\" + texfilename + "_g.xnb";
+            if (File.Exists(texPath))
+            { newRobot.glowTexture = Asset_Handler.getTextureFromFilePath(texPath); }
             else
             { newRobot.glowTexture = null; }
 
