@@ -1159,21 +1159,19 @@ namespace PhantasmLib
                         // names are not checked against the model, so bone order in the file must
                         // match the bone order of the model.
                         boneNames[k] = read.ReadLine();
-                        float x = (float)float.Parse(read.ReadLine());
-                        float y = (float)float.Parse(read.ReadLine());
-                        float z = (float)float.Parse(read.ReadLine());
+                        float x = float.Parse(read.ReadLine());
+                        float y = float.Parse(read.ReadLine());
+                        float z = float.Parse(read.ReadLine());
 
-                        Vector3 temp = new Vector3(x, y, z);
-                        animations[j].kFrames[i].RotationValues[k] = temp;
+                        animations[j].kFrames[i].RotationValues[k] = new Vector3(x, y, z);
 
-                        x = (float)float.Parse(read.ReadLine());
-                        y = (float)float.Parse(read.ReadLine());
-                        z = (float)float.Parse(read.ReadLine());
+                        x = float.Parse(read.ReadLine());
+                        y = float.Parse(read.ReadLine());
+                        z = float.Parse(read.ReadLine());
 
-                        temp = new Vector3(x, y, z);
-                        animations[j].kFrames[i].TranslationValues[k] = temp;
-                        animations[j].BoneAnimationSpeed[k] = (float)float.Parse(read.ReadLine());
-                        animations[j].BoneAnimationFlag[k] = (ushort)ushort.Parse(read.ReadLine());
+                        animations[j].kFrames[i].TranslationValues[k] = new Vector3(x, y, z);
+                        animations[j].BoneAnimationSpeed[k] = float.Parse(read.ReadLine());
+                        animations[j].BoneAnimationFlag[k] = ushort.Parse(read.ReadLine());
                         // Skips the blank line save writes after each bone block; with the name
                         // line this makes each block 10 lines long.
                         read.ReadLine();
@@ -1195,27 +1193,27 @@ namespace PhantasmLib
             initBoneTransforms = new Matrix[NumBones];
             for (int i = 0; i < NumBones; i++)
             {
-                boneAttachTranslation[i].X = (float)float.Parse(read.ReadLine());
-                boneAttachTranslation[i].Y = (float)float.Parse(read.ReadLine());
-                boneAttachTranslation[i].Z = (float)float.Parse(read.ReadLine());
-                boneAttachRotation[i].X = (float)float.Parse(read.ReadLine());
-                boneAttachRotation[i].Y = (float)float.Parse(read.ReadLine());
-                boneAttachRotation[i].Z = (float)float.Parse(read.ReadLine());
+                boneAttachTranslation[i].X = float.Parse(read.ReadLine());
+                boneAttachTranslation[i].Y = float.Parse(read.ReadLine());
+                boneAttachTranslation[i].Z = float.Parse(read.ReadLine());
+                boneAttachRotation[i].X = float.Parse(read.ReadLine());
+                boneAttachRotation[i].Y = float.Parse(read.ReadLine());
+                boneAttachRotation[i].Z = float.Parse(read.ReadLine());
 
                 Vector3 scale = new Vector3();
-                scale.X = (float)float.Parse(read.ReadLine());
-                scale.Y = (float)float.Parse(read.ReadLine());
-                scale.Z = (float)float.Parse(read.ReadLine());
+                scale.X = float.Parse(read.ReadLine());
+                scale.Y = float.Parse(read.ReadLine());
+                scale.Z = float.Parse(read.ReadLine());
                 Quaternion rot;
-                float x = (float)float.Parse(read.ReadLine());
-                float y = (float)float.Parse(read.ReadLine());
-                float z = (float)float.Parse(read.ReadLine());
-                float w = (float)float.Parse(read.ReadLine());
+                float x = float.Parse(read.ReadLine());
+                float y = float.Parse(read.ReadLine());
+                float z = float.Parse(read.ReadLine());
+                float w = float.Parse(read.ReadLine());
                 rot = new Quaternion(x, y, z, w);
                 Vector3 trans = new Vector3();
-                trans.X = (float)float.Parse(read.ReadLine());
-                trans.Y = (float)float.Parse(read.ReadLine());
-                trans.Z = (float)float.Parse(read.ReadLine());
+                trans.X = float.Parse(read.ReadLine());
+                trans.Y = float.Parse(read.ReadLine());
+                trans.Z = float.Parse(read.ReadLine());
                 // XNA uses row vectors, so this order applies scale first, then rotation, then
                 // translation.
                 initBoneTransforms[i] = Matrix.CreateScale(scale) * Matrix.CreateFromQuaternion(rot) * Matrix.CreateTranslation(trans);
