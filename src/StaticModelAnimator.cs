@@ -304,10 +304,8 @@ namespace PhantasmLib
                 // The rotation values are blended component by component as vectors, despite the
                 // name SlerpFactor. At a factor of 0.25 the result is a quarter of the way from
                 // the lower frame to the upper frame.
-                Vector3 interpRotation = Vector3.Lerp(currentRotation, newRotation, SlerpFactor[boneIndex]);
-                RotationValues[boneIndex] = interpRotation;
-                Vector3 interpTranslation = Vector3.Lerp(CurrentAnimation.kFrames[lowerIndex[boneIndex]].TranslationValues[boneIndex], CurrentAnimation.kFrames[upperIndex[boneIndex]].TranslationValues[boneIndex], SlerpFactor[boneIndex]);
-                TranslationValues[boneIndex] = interpTranslation;
+                RotationValues[boneIndex] = Vector3.Lerp(currentRotation, newRotation, SlerpFactor[boneIndex]);
+                TranslationValues[boneIndex] = Vector3.Lerp(CurrentAnimation.kFrames[lowerIndex[boneIndex]].TranslationValues[boneIndex], CurrentAnimation.kFrames[upperIndex[boneIndex]].TranslationValues[boneIndex], SlerpFactor[boneIndex]);
 
 			}
 		}
