@@ -168,8 +168,7 @@ namespace PhantasmLib
         public static void Update(GameTime gameTime, EnemyLookATType lookAt)
         {
             //See if the Wave, is completed.
-            bool waveComp = WaveCompleted();
-            if (waveComp)
+            if (WaveCompleted())
             {
                 if (currentWave < NumberWaves)
                 {
@@ -193,14 +192,12 @@ namespace PhantasmLib
                 {
                     if (Nodes[i].numAdded < Nodes[i].MaxChar)
                     {
-                        Single temp = Nodes[i].rateOfSpawn; 
-
                         // The whole elapsed time in seconds: a frame of 1.2 s adds 1.2.
                         Nodes[i].elapsedTime += (float)gameTime.ElapsedGameTime.TotalSeconds; //Updates the timer
 
                         // rateOfSpawn is in seconds between spawns. For example 0.5 spawns one
                         // enemy every half second until MaxChar is reached.
-                        if (Nodes[i].elapsedTime >= temp) //CHecks to see if it is time to spawn
+                        if (Nodes[i].elapsedTime >= Nodes[i].rateOfSpawn) //CHecks to see if it is time to spawn
                         {
                             
                             String enemyName = Asset_Handler.getEnemyName(Nodes[i].CharacterID);
