@@ -85,9 +85,7 @@ namespace PhantasmLib
                 int currentParticle = Asset_Handler.traps[trapID[numTraps - 1]].idleParticle;
                 if (currentParticle != -1)
                 {
-                    cParticle temp = new cParticle(currentParticle);
-                    particles.Add(temp);
-                    temp = null;
+                    particles.Add(new cParticle(currentParticle));
                 }
                 else
                 {
