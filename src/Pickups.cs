@@ -174,8 +174,7 @@ namespace PhantasmLib
         }
 
         //create the bounding box
-        BoundingBox box = new BoundingBox(meshMin, meshMax);
-        return box;
+        return new BoundingBox(meshMin, meshMax);
 
     }
     /// <summary>
