@@ -80,9 +80,8 @@ namespace PhantasmLib
             boneTransform.Decompose(out s, out q, out v);
             float theta = Asset_Handler.projectiles[AssetHandlerIndex].angle;
 
-            Vector3 Vel = new Vector3(0, (float)(Asset_Handler.projectiles[AssetHandlerIndex].initVelocity * Math.Sin(theta)), (float)(Asset_Handler.projectiles[AssetHandlerIndex].initVelocity * Math.Cos(theta)));
+            Velocity[Index] = new Vector3(0, (float)(Asset_Handler.projectiles[AssetHandlerIndex].initVelocity * Math.Sin(theta)), (float)(Asset_Handler.projectiles[AssetHandlerIndex].initVelocity * Math.Cos(theta)));
 
-            Velocity[Index] = Vel;
             rotations[Index] = q;
             Velocity[Index] = Vector3.Transform(Velocity[Index], q);
 
