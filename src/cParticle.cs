@@ -19,7 +19,7 @@ namespace PhantasmLib
         /// One generator shared by every emitter, so emitters created in the same tick don't start
         /// from the same seed and emit identical patterns.
         /// </summary>
-        private static System.Random rand1 = new System.Random();
+        private static System.Random rand = new System.Random();
 
         #region Declarations
         public struct VertexPointSprite
@@ -277,12 +277,12 @@ namespace PhantasmLib
         {
             // The result lies in [min, max). If min is greater than max the range simply runs
             // backwards.
-            return ((float)rand1.NextDouble() * (max - min)) + min;
+            return ((float)rand.NextDouble() * (max - min)) + min;
         }
 
         public static int GetRandomInt(int min, int max)
         {
-            return rand1.Next(min, max);
+            return rand.Next(min, max);
         }
         #endregion
 
