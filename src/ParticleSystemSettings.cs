@@ -247,20 +247,20 @@ namespace PhantasmLib
             for (int j = 0; j < NumColors; j++)
             {
                 #region R-------------------------------
-                string xr, yr, zr, r;
+                string xr, yr, zr, a;
                 xr = inFile.ReadLine();
                 yr = inFile.ReadLine();
                 zr = inFile.ReadLine();
-                r = inFile.ReadLine();
+                a = inFile.ReadLine();
                 float fXr, fYr, fZr;
-                int j_int;
+                int alpha;
                 fXr = float.Parse(xr);
                 fYr = float.Parse(yr);
                 fZr = float.Parse(zr);
-                j_int = Int32.Parse(r);
+                alpha = Int32.Parse(a);
                 // Each channel is parsed as a float and then cast to byte. For example "200.7"
                 // becomes 200. Values outside 0-255 are not clamped here.
-                Colors[j] = new Color((byte)fXr,(byte)fYr,(byte)fZr,(byte)j_int);
+                Colors[j] = new Color((byte)fXr,(byte)fYr,(byte)fZr,(byte)alpha);
                 #endregion
             }
 
