@@ -101,8 +101,7 @@ namespace PhantasmLib
                 meshParentBoneIndex = new int[meshCount];
                 for (int j = 0; j < meshCount; j++)
                 {
-                    ModelMesh Mesh = lightModel.Meshes[j];
-                    bb[j] = GetmeshBB(Mesh);
+                    bb[j] = GetmeshBB(lightModel.Meshes[j]);
 
                     meshParentBoneIndex[j] = lightModel.Meshes[j].ParentBone.Index;
                 }
@@ -146,7 +145,7 @@ namespace PhantasmLib
             {
                 int MpartsSize = Mspart.VertexStride;
                 int MpNumVerts = Mspart.NumVertices;
-                VertexDeclaration camDec = Mspart.VertexDeclaration;
+                VertexDeclaration declaration = Mspart.VertexDeclaration;
 
                 byte[] vertexBytes = new byte[MpartsSize * MpNumVerts];
                 mesh.VertexBuffer.GetData(Mspart.StreamOffset + Mspart.BaseVertex * MpartsSize, vertexBytes, 0, vertexBytes.Length, 1);
@@ -185,7 +184,7 @@ namespace PhantasmLib
                 text = text.Remove(0, index + 1);
 
             // float.Parse follows the current culture and throws on blank or badly formed lines.
-            return (float)float.Parse(text);
+            return float.Parse(text);
         }
 
         public static int findLight(int ID)
@@ -249,7 +248,7 @@ namespace PhantasmLib
         {
             float near = float.MaxValue;
             float second_near = float.MaxValue;
-            int nearIndex = -1;
+            int nearID = -1;
 
             if (numLights > 0)
             {
@@ -261,7 +260,7 @@ namespace PhantasmLib
                     // so the second-nearest check stays right.
                     if (near > relativeDist)
                     {
-                        nearIndex = LightID[i];
+                        nearID = LightID[i];
                         second_near = near;
                         near = relativeDist;
                     }
@@ -269,14 +268,14 @@ namespace PhantasmLib
                     {
                         if (second_near > relativeDist)
                         {
-                            int nearIndex2 = LightID[i];
+                            int nearID2 = LightID[i];
                             second_near = relativeDist;
                         }
                     }
                 }
 
             }
-            return nearIndex;
+            return nearID;
         }
 
 
@@ -284,8 +283,8 @@ namespace PhantasmLib
         {
             float near = float.MaxValue;
             float second_near = float.MaxValue;
-            int nearIndex = -1;
-            int nearIndex2 = -1;
+            int nearID = -1;
+            int nearID2 = -1;
 
             if (numLights > 0)
             {
@@ -297,8 +296,8 @@ namespace PhantasmLib
                     {
                         // The old nearest ID shifts to second place; with one light, -1 is
                         // returned.
-                        nearIndex2 = nearIndex;
-                        nearIndex = LightID[i];
+                        nearID2 = nearID;
+                        nearID = LightID[i];
                         second_near = near;
                         near = relativeDist;
                     }
@@ -306,14 +305,14 @@ namespace PhantasmLib
                     {
                         if (second_near > relativeDist)
                         {
-                            nearIndex2 = LightID[i];
+                            nearID2 = LightID[i];
                             second_near = relativeDist;
                         }
                     }
                 }
 
             }
-            return nearIndex2;
+            return nearID2;
         }
 
 
