@@ -196,13 +196,13 @@ namespace PhantasmLib
 
         }
 
-        public static void setBackgroundVolume(float VolumeIncrement)
+        public static void setBackgroundVolume(float Volume)
         {
             // Music volume is set on the "Music" category and effects on "Default", so cues must
             // be authored in those categories.
             var cat = engine.GetCategory("Music");
             
-            BGvolume = VolumeIncrement;
+            BGvolume = Volume;
             cat.SetVolume(BGvolume);
         }
 
@@ -211,11 +211,11 @@ namespace PhantasmLib
             return BGvolume;
         }
 
-        public static void setFXVolume(float VolumeIncrement)
+        public static void setFXVolume(float Volume)
         {
             var cat = engine.GetCategory("Default");
            
-            FXvolume = VolumeIncrement;
+            FXvolume = Volume;
             cat.SetVolume(FXvolume);
         }
 
