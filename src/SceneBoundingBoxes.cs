@@ -46,20 +46,20 @@ namespace PhantasmLib
                 float y = float.Parse(filestream.ReadLine());
                 float z = float.Parse(filestream.ReadLine());
 
-                // Put the Assigned XYZ values into the MAX Vector
-                Vector3 tempVecMax = new Vector3(x, y, z);
+                // Put the Assigned XYZ values into the MIN Vector
+                Vector3 tempVecMin = new Vector3(x, y, z);
 
                 // Assign the float values from the next 3 lines
                 x = float.Parse(filestream.ReadLine());
                 y = float.Parse(filestream.ReadLine());
                 z = float.Parse(filestream.ReadLine());
 
-                // Put the Assigned XYZ values into the MIN Vector
-                Vector3 tempVecMin = new Vector3(x, y, z);
+                // Put the Assigned XYZ values into the MAX Vector
+                Vector3 tempVecMax = new Vector3(x, y, z);
 
 
                 // Using the temp Vectors, assign them to a BoundingBox in the Boxes array
-                Boxes[i] = new BoundingBox(tempVecMax, tempVecMin);
+                Boxes[i] = new BoundingBox(tempVecMin, tempVecMax);
                 // Every box starts Disjoint so the flags are valid before the first Update call.
                 containmentFlag[i] = ContainmentType.Disjoint;
             }
@@ -74,20 +74,20 @@ namespace PhantasmLib
                 float y = float.Parse(filestream.ReadLine());
                 float z = float.Parse(filestream.ReadLine());
 
-                // Put the Assigned XYZ values into the MAX Vector
-                Vector3 tempVecMax = new Vector3(x, y, z);
+                // Put the Assigned XYZ values into the MIN Vector
+                Vector3 tempVecMin = new Vector3(x, y, z);
 
                 // Assign the float values from the next 3 lines
                 x = float.Parse(filestream.ReadLine());
                 y = float.Parse(filestream.ReadLine());
                 z = float.Parse(filestream.ReadLine());
 
-                // Put the Assigned XYZ values into the MIN Vector
-                Vector3 tempVecMin = new Vector3(x, y, z);
+                // Put the Assigned XYZ values into the MAX Vector
+                Vector3 tempVecMax = new Vector3(x, y, z);
 
                 // Same (min, max) order as the level boxes; the finish file has no header or
                 // skipped lines, only six floats.
-                LevelEndBox = new BoundingBox(tempVecMax, tempVecMin);
+                LevelEndBox = new BoundingBox(tempVecMin, tempVecMax);
                 levelEndBoxExists = true;
                 filestream.Close();
             }
@@ -138,35 +138,35 @@ namespace PhantasmLib
              * 
             */
 
-            BoundingBox tempBB = Player.getGlobalBoundingBox();
+            BoundingBox playerBB = Player.getGlobalBoundingBox();
 
             // A degenerate player box with Min equal to Max gets no push.
-            if (tempBB.Min != tempBB.Max)
+            if (playerBB.Min != playerBB.Max)
             {
                 Vector3 translation = Vector3.Zero;
 
                 // Z push: if the player's low face is inside the box, move up to the box's high
                 // face; otherwise if the high face is inside, move down to the low face.
-                if (tempBB.Min.Z > Boxes[ArrayIndex].Min.Z && tempBB.Min.Z < Boxes[ArrayIndex].Max.Z)
+                if (playerBB.Min.Z > Boxes[ArrayIndex].Min.Z && playerBB.Min.Z < Boxes[ArrayIndex].Max.Z)
                 {
                     //player is intersecting
-                    translation.Z = Boxes[ArrayIndex].Max.Z - tempBB.Min.Z;
+                    translation.Z = Boxes[ArrayIndex].Max.Z - playerBB.Min.Z;
                 }
-                else if (tempBB.Max.Z > Boxes[ArrayIndex].Min.Z && tempBB.Max.Z < Boxes[ArrayIndex].Max.Z)
+                else if (playerBB.Max.Z > Boxes[ArrayIndex].Min.Z && playerBB.Max.Z < Boxes[ArrayIndex].Max.Z)
                 {
                     //player is intersecting
-                    translation.Z = Boxes[ArrayIndex].Min.Z - tempBB.Max.Z;
+                    translation.Z = Boxes[ArrayIndex].Min.Z - playerBB.Max.Z;
                 }
 
-                if (tempBB.Min.X > Boxes[ArrayIndex].Min.X && tempBB.Min.X < Boxes[ArrayIndex].Max.X)
+                if (playerBB.Min.X > Boxes[ArrayIndex].Min.X && playerBB.Min.X < Boxes[ArrayIndex].Max.X)
                 {
                     //player is intersecting
-                    translation.X = Boxes[ArrayIndex].Max.X - tempBB.Min.X;
+                    translation.X = Boxes[ArrayIndex].Max.X - playerBB.Min.X;
                 }
-                else if (tempBB.Max.X > Boxes[ArrayIndex].Min.X && tempBB.Max.X < Boxes[ArrayIndex].Max.X)
+                else if (playerBB.Max.X > Boxes[ArrayIndex].Min.X && playerBB.Max.X < Boxes[ArrayIndex].Max.X)
                 {
                     //player is intersecting
-                    translation.X = Boxes[ArrayIndex].Min.X - tempBB.Max.X;
+                    translation.X = Boxes[ArrayIndex].Min.X - playerBB.Max.X;
                 }
 
                 // Only one axis is kept, the smaller push by size; e.g. Z = 0.5, X = -2 keeps Z
