@@ -66,10 +66,9 @@ namespace PhantasmLib
 
         using StreamReader Reader = File.OpenText(scriptPath);
         //however many cameras there are
-        string tmpstring = Reader.ReadLine();
         // The file format is a count line, then for each camera one ID line followed by X, Y and Z
         // lines. A non-numeric line throws FormatException.
-        numScriptedCameras = int.Parse(tmpstring);
+        numScriptedCameras = int.Parse(Reader.ReadLine());
 
         scriptedCameras = new preScriptedCamera[numScriptedCameras];
 
