@@ -30,19 +30,19 @@ namespace PhantasmLib
 
     public static void LoadCameras(GraphicsDevice device, ContentManager Content, Matrix View, Matrix projection, string rootFolder)
     {
-      string temp = rootFolder;
+      string folder = rootFolder;
 
-      string[] tempCameraName = Directory.GetFiles(temp, "*.XNB");
+      string[] tempCameraName = Directory.GetFiles(folder, "*.XNB");
       if (tempCameraName.Length > 0)
       {
-        string temp2 = tempCameraName[0];
+        string assetName = tempCameraName[0];
         // Strips the four-character ".XNB" extension so the path can be passed to Content.Load.
-        temp2 = temp2.Remove(temp2.Length - 4, 4);
+        assetName = assetName.Remove(assetName.Length - 4, 4);
         // Removes eight characters from index 1 so the path becomes relative to the content root;
         // this assumes a fixed-length folder prefix.
-        temp2 = temp2.Remove(1, 8);
+        assetName = assetName.Remove(1, 8);
 
-        Model = Content.Load<Model>(temp2);
+        Model = Content.Load<Model>(assetName);
         skinningData = Model.Tag as SkinningData;
         AnimPlayer = new AnimationPlayer(skinningData);
         ModelName = tempCameraName[0];
@@ -70,14 +70,14 @@ namespace PhantasmLib
 
         // Hint pictures are matched to clips by index: tutorials\0.xnb goes with the first clip,
         // and so on.
-        temp = temp + "\\tutorials\\";
+        folder = folder + "\\tutorials\\";
         for (int i = 0; i < NumAnimations; i++)
         {
-          string temp3 = temp + i.ToString() + ".xnb";
+          string texturePath = folder + i.ToString() + ".xnb";
 
-          if (File.Exists(temp3))
+          if (File.Exists(texturePath))
           {
-            UITextures[i] = Asset_Handler.getTextureFromFilePath(temp3);
+            UITextures[i] = Asset_Handler.getTextureFromFilePath(texturePath);
           }
           else
           {
