@@ -48,11 +48,11 @@ namespace PhantasmLib
 
       Vector3[] corner = boundBox[BoxNumber].GetCorners();
       // Scale is applied before the bone transform, so it acts in the mesh's local space.
-      Matrix temp = (Matrix.CreateScale(scaleFactor[BoxNumber]) * absoluteBoneTransforms);
+      Matrix transform = (Matrix.CreateScale(scaleFactor[BoxNumber]) * absoluteBoneTransforms);
 
       for (int i = 0; i < transformedMeshCorners[BoxNumber].Length; i++)
       {
-        transformedMeshCorners[BoxNumber][i] = Vector3.Transform(corner[i], temp);
+        transformedMeshCorners[BoxNumber][i] = Vector3.Transform(corner[i], transform);
       }
 
 

@@ -49,10 +49,10 @@ namespace PhantasmLib
             for (int mesh = 0; mesh < boundBox.Length; mesh++)
             {
                 transformedMeshCorners[mesh] = boundBox[mesh].GetCorners();
-                Vector3[] temp = boundBox[mesh].GetCorners();
+                Vector3[] corners = boundBox[mesh].GetCorners();
                 for (int i = 0; i < transformedMeshCorners[mesh].Length; i++)
                 {
-                    transformedMeshCorners[mesh][i] = Vector3.Transform(temp[i], absoluteBoneTransforms[MeshParentboneIndex[mesh]]);
+                    transformedMeshCorners[mesh][i] = Vector3.Transform(corners[i], absoluteBoneTransforms[MeshParentboneIndex[mesh]]);
                     transformedMeshCorners[mesh][i] = Vector3.Transform(transformedMeshCorners[mesh][i], world);
                 }
 
