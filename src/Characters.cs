@@ -28,7 +28,7 @@ namespace PhantasmLib
 
         private static Matrix view;
 
-        private Random rand1 = new Random();
+        private Random rand = new Random();
         
         private CustomBoundingBox BoundBox;
         
@@ -2048,7 +2048,7 @@ namespace PhantasmLib
         /// </summary>
         private int GetRandomInt(int min, int max)
         {
-            return rand1.Next(min, max);
+            return rand.Next(min, max);
         }
 
         /// <summary>
@@ -2058,7 +2058,7 @@ namespace PhantasmLib
         /// </summary>
         private float GetRandomFloat(float min, float max)
         {
-            return (float)rand1.NextDouble() * (max - min) + min;
+            return (float)rand.NextDouble() * (max - min) + min;
         }
         
 

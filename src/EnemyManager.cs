@@ -31,7 +31,7 @@ namespace PhantasmLib
         private static string DeadEnemyName = null;
         private static int numberEnemiesKilled = 0;
 
-        private static Random rand1 = new Random();
+        private static Random rand = new Random();
 
         // Initialization procedure
         public static void StaticInit(GraphicsDevice dev, ContentManager cont, Matrix projection, bool GiveNames)
@@ -680,12 +680,12 @@ namespace PhantasmLib
         {
             // This maps NextDouble's range of 0 up to but not including 1 onto min up to max. For
             // example, 0.5 with the range -180 to 180 gives 0.
-            return (float)rand1.NextDouble() * (max - min) + min;
+            return (float)rand.NextDouble() * (max - min) + min;
         }
 
         public static int GetRandomInt(int min, int max) // generates random number that is an int
         {
-            return rand1.Next(min, max);
+            return rand.Next(min, max);
         }
 
         // Splits up enemy for less collision
